@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Net;
+using System.Linq;
+
+using Sylarel.Collections;
+using Sylarel.Topology;
+using Sylarel.Core;
+
+using Sylarel.Helper;
+
+using NcOnlineGis;
+
+using ZenbeRex.DataTransfer;
+using ParameterManager;
+
+using ZenbeRex.Core.Services.DataTransfer;
+
+namespace Sylarel.Modules.src.Utils
+{
+    class EntClUtils
+    {
+        public static string BaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        public static string EntClDirectory = BaseDirectory + @"MODUL\ZenbeRex\";
+
+        /// <summary>
+        /// Created on first access and then reused.
+        /// </summary>
+        static SylarelDataTransfer _cvsDataTransfer = null;
+        public static SylarelDataTransfer CvsDataTransfer
+        {
+            get
+            {
+                if (_cvsDataTransfer == null)
+                {
+                    _cvsDataTransfer = new SylarelDataTransfer();
+                }
+                return _cvsDataTransfer;
+            }
+        }
+
+        /// <summary>
+        /// Read once per process and cached, even when empty. Parameter changes are picked up only
+        /// after a restart.
+        /// </summary>
+        static List<string> _serverURLs = null;
+
+        private static string[] GetServerURLs()
+        {
+            if (_serverURLs == null)
+            {
+                _serverURLs = new List<string>();
+
+                Parameter p = new Parameter("CVS_SERVISLERI");
+                // Get Default Proxy
+                var proxy = WebProxy.GetDefaultProxy();
+                // Uses the current Windows credentials, so the parameter request can pass an
+                // authenticating proxy.
+                proxy.Credentials = CredentialCache.DefaultCredentials;
+                p.Proxy = proxy;
+
+                ParameterItem parameterItem = null;
+                if ((parameterItem = p.GetParam("Sunucu Listesi")).IsDefined)
+                {
+                    // Entries are separated by ';' and empty ones are dropped. For example, "a;;b"
+                    // gives two entries.
+                    _serverURLs.AddRange(parameterItem.GetString(string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+                }
+            }
+
+            // Returns a copy, so callers cannot change the cache.
+            return _serverURLs.ToArray();
+        }
+
+        public static List<string> GetServiceURLs()
+        {
+            List<string> list = new List<string>();
+
+            try
+            {
+                string[] array = GetServerURLs();
+
+                foreach (var item in array)
+                {
+                    // A slash is added only when missing. For example, "srv/app" and "srv/app/"
+                    // both become "srv/app/NCWebgisService.asmx".
+                    string itm = item + (item.EndsWith("/") ? "" : "/") + "NCWebgisService.asmx";
+                    list.Add(itm);
+                }
+
+                // URLs from the user's history come after the configured ones. Exact duplicates
+                // are skipped.
+                List<string> profileUrls = SylarelHistory.Get("EntCl.ServiceUrl");
+
+                foreach (var item in profileUrls)
+                {
+                    if (!list.Contains(item))
+                    {
+                        list.Add(item);
+                    }
+                }
+            }
+            catch
+            {
+            }
+
+            // The app config ServiceURL is used only when nothing else was found, including when
+            // the lookup above threw.
+            if (list.Count == 0 && !string.IsNullOrEmpty(ConfigurationSettings.AppSettings["ServiceURL"]))
+            {
+                list.Add(ConfigurationSettings.AppSettings["ServiceURL"]);
+            }
+
+            return list;
+        }
+
+        /// <summary>
+        /// The server reports errors in an "exception" response header. The method returns true
+        /// when there is no client, no headers, or an empty header.
+        /// </summary>
+        internal static bool ValidateResponse(WebClient c, out Exception error)
+        {
+            if (c != null && c.ResponseHeaders != null)
+            {
+                string errorMsg = null;
+                if (!string.IsNullOrEmpty(errorMsg = c.ResponseHeaders["exception"]))
+                {
+                    error = new Exception(errorMsg);
+                    return false;
+                }
+            }
+
+            error = null;
+            return true;
+        }
+
+        internal class SylarelDataType
+        {
+            internal const string SYLAREL_VOID_DATATYPE = "Sylarel Void";  
+
+            internal static string SYLAREL_SPATIAL_TABLE
+            {
+                get
+                {
+                    return "413c145c-8ec8-4efb-8abb-bf8d67284dc9";
+                }
+            }
+        }
+    }
+}
