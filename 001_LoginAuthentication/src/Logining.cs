@@ -1,5 +1,6 @@
 using AuthorizationManager;
 using AuthorizationManager.NCAuth;
+using Authorization = AuthorizationManager.Authorization;
 using Login;
 using Sylarel.Windows.Forms;
 using System;
@@ -200,7 +201,7 @@ namespace Login.Authentication
 
         private static void OpenLoginForm(IWin32Window Owner, Authorization a, bool rememberMeVisible, bool rememberCheck, string appName)
         {
-            frmLogin frm = new frmLogin(appName);
+            var frm = new Sylarel.Modules.src.LogIn.FrmLogIn(appName);
             frm.RememberMeVisibility = rememberMeVisible;
             frm.SecondaryText = a.ServiceRoot;
             frm.PrimaryText = string.Empty;
@@ -230,7 +231,7 @@ namespace Login.Authentication
 
             // The form's password is kept on the auth object so mLogin can hand it back through
             // its out parameter.
-            a.Tag = frm.PassWord;
+            a.Tag = frm.Password;
         }
         private static void TexteYaz(string message)
         {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Windows.Forms;
 using Sylarel.Modules.Properties;
 using System.IO;
-using ZenbeRex.DataTransfer;
+using Login;
 using Sylarel.Modules.src.Utils;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
@@ -19,12 +19,11 @@ namespace Sylarel.Modules.src.LogIn
         /// Sylarel\ZenbeRex\ZenbeRex.LoginAuthentication.xml.
         /// </summary>
         string _entClAuthenticationFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "Sylarel" + Path.DirectorySeparatorChar + "ZenbeRex" + Path.DirectorySeparatorChar + "ZenbeRex.LoginAuthentication.xml";
-        SylarelDataTransfer _dataTransfer;
 
-        public FrmLogIn(SylarelDataTransfer dataTransfer)
+        public FrmLogIn(string appName)
         {
             InitializeComponent();
-            _dataTransfer = dataTransfer;
+            this.Text = appName;
             this.Footer.Visible = false;
             this.BannerLogo = Resources.Logo;
             this.PrimaryText = MultiLang.ml.ml_string(79, "Kullanıcı Girişi");
@@ -110,7 +109,7 @@ namespace Sylarel.Modules.src.LogIn
         {
             try
             {
-                bool loginResult = _dataTransfer.LogIn(ucLogIn.UserName, ucLogIn.Password);
+                bool loginResult = Loginer.Login(ucLogIn.UserName, ucLogIn.Password);
                 if (!loginResult)
                 {
                     ucLogIn.SetError(MultiLang.ml.ml_string(82, "Kullanıcı adı ya da şifre hatalı"));
@@ -137,6 +136,16 @@ namespace Sylarel.Modules.src.LogIn
                 // another attempt.
                 FormMessage.Show(ex);
             }
+        }
+
+        /// <summary>Signs the user in when Connect is pressed.</summary>
+        public ILoginer Loginer { get; set; }
+
+        public bool RememberMeVisibility { set { this.ucLogIn.RememberMeVisible = value; } }
+
+        public void RememberCheck()
+        {
+            this.ucLogIn.RememberPassword = true;
         }
 
         public string UserName { get { return this.ucLogIn.UserName; } }

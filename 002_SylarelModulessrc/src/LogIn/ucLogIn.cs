@@ -25,7 +25,9 @@ namespace Sylarel.Modules.src.LogIn
             }
         }
 
-        public bool RememberPassword { get { return this.chkRememberMe.Checked; } }
+        public bool RememberPassword { get { return this.chkRememberMe.Checked; } set { this.chkRememberMe.Checked = value; } }
+
+        public bool RememberMeVisible { set { this.chkRememberMe.Visible = value; } }
 
         /// <summary>
         /// A null or empty message hides the error label. Any other text shows it.

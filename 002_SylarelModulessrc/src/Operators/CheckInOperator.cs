@@ -4,7 +4,6 @@ using Sylarel.Interop.Extensions.BDialog;
 using Sylarel.Modules.src.Utils;
 using Sylarel.Workflow;
 using Sylarel.Workflow.Variables;
-using ZenbeRex.WsCl;
 using ZenbeRex.DataTransfer.src;
 using ZenbeRex.DataTransfer;
 using System;

@@ -6,15 +6,15 @@ using Sylarel.Modules.src.Utils;
 using Sylarel.Workflow;
 using Sylarel.Workflow.Variables;
 using Login.Authentication;
-using NcEntCl.DataTransfer;
+using ZenbeRex.DataTransfer;
 using Sylarel.Data;
-using NcEntCl.DataTransfer.src;
+using ZenbeRex.DataTransfer.src;
 using Sylarel.Workflow.Manager;
 using AuthorizationManager.NCAuth;
 using DevExpress.XtraEditors;
 using System.IO;
 using System.Resources;
-using Sylarel.Modules.src.Utils.EntClUtils;
+using static Sylarel.Modules.src.Utils.EntClUtils;
 using MultiLang;
 
 namespace Sylarel.Modules.src.Operators

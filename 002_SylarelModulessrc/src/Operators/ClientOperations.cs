@@ -1,7 +1,6 @@
 using System;
-using NcEntCl.ComLayer;
 using System.Windows.Forms;
-using NcEntCl.DataTransfer;
+using ZenbeRex.DataTransfer;
 using Sylarel.Workflow;
 using Sylarel.Data;
 using System.IO;
@@ -9,19 +8,11 @@ using Sylarel;
 using Sylarel.Modules.src.Utils;
 using AuthorizationManager.NCAuth;
 using System.Xml.Serialization;
-using Sylarel.Modules.src.Authorities;
-using AuthApplicationTransport.src.Transport.Login;
 using DevExpress.XtraEditors;
-using NcEntCl.ComLayer.Utility;
-using DevExpress.XtraEditors.DXErrorProvider;
 using Sylarel.Topology.Geometries;
-using Sylarel.Modules.src.Utils.Legacy;
 using AuthorizationManager;
-using ParameterManager.NCPRM;
-using Sylarel.Topology.Enums;
 using Login.Authentication;
-using Sylarel.Modules.src.Utils.Forms;
-using NcEntCl.DataTransfer.src;
+using ZenbeRex.DataTransfer.src;
 using Sylarel.Interop;
 using Sylarel.Interop.NcApi;
 using Sylarel.Interop.NMath;
@@ -32,7 +23,6 @@ using Sylarel.Data.Interop;
 using Sylarel.IO;
 
 
-using Sylarel.Interop.Topology;
 using Sylarel.Topology.CoordinateSystems;
 
 namespace Sylarel.Modules.src.Operators

@@ -1,5 +1,5 @@
 using System.Drawing;
-using NcEntCl.DataTransfer;
+using ZenbeRex.DataTransfer;
 using Sylarel.Workflow;
 using Sylarel.Modules.src.Utils;
 

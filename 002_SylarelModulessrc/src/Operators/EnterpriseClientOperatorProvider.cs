@@ -1,7 +1,6 @@
 using System;
 using Sylarel.Workflow;
 using Sylarel.Modules.src.Utils;
-using Sylarel.Modules.src.Properties;
 using MultiLang;
 
 namespace Sylarel.Modules.src.Operators

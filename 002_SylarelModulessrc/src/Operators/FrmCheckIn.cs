@@ -28,9 +28,9 @@ namespace Sylarel.Modules.src.Operators
         /// Shared with the dialog's owner; its Settings object is the same one `_settings` holds,
         /// so `ConfirmCheckIn` is read from there.
         /// </summary>
-        private NcEntCl.DataTransfer.SylarelDataTransfer _dataTransfer;
+        private ZenbeRex.DataTransfer.SylarelDataTransfer _dataTransfer;
 
-        private NcEntCl.DataTransfer.src.EntClSettings _settings;
+        private ZenbeRex.DataTransfer.src.EntClSettings _settings;
 
         private bool _autoConfirmForInfoDialogs;
 
@@ -57,7 +57,7 @@ namespace Sylarel.Modules.src.Operators
         /// <param name="dataTransfer"></param>
         /// <param name="autoConfirmForInfoDialogs"></param>
         /// <param name="invalidGeoControl"></param>
-        public FrmCheckIn(NcEntCl.DataTransfer.SylarelDataTransfer dataTransfer, bool autoConfirmForInfoDialogs = false, bool invalidGeoControl = false)
+        public FrmCheckIn(ZenbeRex.DataTransfer.SylarelDataTransfer dataTransfer, bool autoConfirmForInfoDialogs = false, bool invalidGeoControl = false)
         {
             InitializeComponent();
 
@@ -318,7 +318,7 @@ namespace Sylarel.Modules.src.Operators
 
                 // The copy is compressed and sent, not the live database.
                 byte[] data = CompressionHelper.CompressData(newmdbName);
-                NcEntCl.DataTransfer.ChangeInfo changeInfo = _dataTransfer.GetChanges(_settings.Project.Name, _settings.Template.Name, _settings.CheckOutVersion, data);
+                ZenbeRex.DataTransfer.ChangeInfo changeInfo = _dataTransfer.GetChanges(_settings.Project.Name, _settings.Template.Name, _settings.CheckOutVersion, data);
                 if (changeInfo.HasChange)
                 {
                     // The server's change XML is saved only when a path is configured.

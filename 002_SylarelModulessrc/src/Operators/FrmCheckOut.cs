@@ -2,12 +2,10 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraWaitForm;
 using Sylarel;
 using Sylarel.Data.Filtering;
-using Sylarel.Data.Security;
 using Sylarel.IO;
 using Sylarel.Modules.Properties;
 using Sylarel.Modules.src.Utils;
 using Sylarel.Topology.Geometries;
-using Sylarel.Windows.Art;
 using Sylarel.Windows.Forms;
 using MultiLang;
 using System;
@@ -25,9 +23,9 @@ namespace Sylarel.Modules.src.Operators
     public class FrmCheckOut : SylarelForm
     {
         #region VARIABLE
-        NcEntCl.DataTransfer.SylarelDataTransfer _dataTransfer;
+        ZenbeRex.DataTransfer.SylarelDataTransfer _dataTransfer;
 
-        NcEntCl.DataTransfer.src.EntClSettings _settings;
+        ZenbeRex.DataTransfer.src.EntClSettings _settings;
 
         Geometry _checkOutGeometry;
 
@@ -37,14 +35,14 @@ namespace Sylarel.Modules.src.Operators
         /// Null until the checkout call returns. The download, extraction, `CloseForm` and
         /// `CheckOutVersion` all read it.
         /// </summary>
-        NcEntCl.DataTransfer.CheckOutResult Response;
+        ZenbeRex.DataTransfer.CheckOutResult Response;
         #endregion
 
         #region CONSTRUCTOR
         /// <summary>
         /// Standart form constructor.
         /// </summary>
-        public FrmCheckOut(NcEntCl.DataTransfer.SylarelDataTransfer dataTransfer, NcEntCl.DataTransfer.src.EntClSettings settings, Geometry geo, bool autoConfirmForInfoDialogs = false)
+        public FrmCheckOut(ZenbeRex.DataTransfer.SylarelDataTransfer dataTransfer, ZenbeRex.DataTransfer.src.EntClSettings settings, Geometry geo, bool autoConfirmForInfoDialogs = false)
         {
             InitializeComponent();
 
@@ -113,7 +111,7 @@ namespace Sylarel.Modules.src.Operators
             // A null result closes the dialog as cancelled.
             if (e.Result != null)
             {
-                Response = e.Result as NcEntCl.DataTransfer.CheckOutResult;
+                Response = e.Result as ZenbeRex.DataTransfer.CheckOutResult;
 
                 // For example, `InComingDirectory` "C:\in" and version "V7" give
                 // "C:\in\V7\V7.mdb".

@@ -1,9 +1,14 @@
-using Sylarel.Interop.Geometries;
+using Sylarel.Data;
+using Sylarel.Interop;
+using Sylarel.Interop.NMath;
 using Sylarel.Modules.src.Utils;
 using Sylarel.Topology.Geometries;
 using Sylarel.Workflow;
 using MultiLang;
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -85,6 +90,85 @@ namespace Sylarel.Modules.src.Operators
             SelectGeometryOperator oper = new SelectGeometryOperator();
             SylarelOperator.CloneTo(this, oper);
             return oper;
+        }
+
+        /// <summary>
+        /// Loads the base map when one is set, then takes the geometries: picked on screen by the
+        /// chosen type (one, or many until the pick is cancelled), the current view's world or the
+        /// project limits. They go into the output spatial table, the next operator's input.
+        /// </summary>
+        public override ISylarelRunResult Run()
+        {
+            ISylarelRunResult result = SylarelWorkflowFactory._Create_ISylarelRunResult(false, string.Empty);
+            SylarelApplication application = SylarelApplication.Current;
+
+            string altlik = _altlik.Value == null ? null : _altlik.Value.ToString();
+            if (!string.IsNullOrEmpty(altlik))
+            {
+                if (!File.Exists(altlik))
+                {
+                    result.Message = ml.ml_string(88, "Altlık dosyası bulunamadı.") + Environment.NewLine + ml.ml_string(111, "Aranılan Dosya") + ":" + Environment.NewLine + altlik;
+                    return result;
+                }
+                application.GetInterfaceByName<ISylarelLoadManager>().InsertFile(altlik, false);
+                application.SylarelCommandEx("REGEN");
+            }
+
+            var geometries = new List<Geometry>();
+            switch (Convert.ToInt32(_geometrySelection.Value))
+            {
+                case 0:
+                    Geometry picked;
+                    while ((picked = Pick(Convert.ToInt32(_geometryType.Value))) != null)
+                    {
+                        geometries.Add(picked);
+                        if (Convert.ToInt32(_count.Value) == 1) break;
+                    }
+                    break;
+                case 1:
+                    geometries.Add(application.Sylarel.World.ToPolyLine().ToGeometry());
+                    break;
+                case 2:
+                    geometries.Add(application.Sylarel.Limits.ToPolyLine().ToGeometry());
+                    break;
+            }
+
+            if (geometries.Count > 0)
+            {
+                var table = new SpatialTable();
+                table.Columns.Add(SpatialTable.GeometryColumn);
+                foreach (Geometry geometry in geometries)
+                {
+                    table.Rows.Add(geometry.ToText(true));
+                }
+                Output.DataCollection.Clear();
+                Output.DataCollection.Add(table);
+                result.Success = true;
+            }
+            return result;
+        }
+
+        /// <summary>0 = point, 1 = area, 2 = line; null when the pick is cancelled.</summary>
+        private Geometry Pick(int geometryType)
+        {
+            PPLineType poly = SylarelApplication.Current.NewPoly();
+            string prompt = _geometryTypes[geometryType];
+            bool picked;
+            if (geometryType == 0)
+            {
+                GCoor point = new GCoor();
+                picked = SylarelApplication.Current.GetPoint(prompt, ref point);
+                poly.Add(point);
+            }
+            else if (geometryType == 1)
+            {
+                picked = SylarelApplication.Current.GetClosedArea(ml.ml_string(87, "Alan Seçiniz"), poly);
+            }
+            else
+            {
+                picked = SylarelApplication.Current.GetPolyLine(prompt, poly);
+            }
+            return picked ? poly.ToGeometry() : null;
         }
 
         /// <summary>

@@ -4,18 +4,14 @@ using System.Configuration;
 using System.Net;
 using System.Linq;
 
-using Sylarel.Collections;
 using Sylarel.Topology;
 using Sylarel.Core;
 
-using Sylarel.Helper;
 
-using NcOnlineGis;
 
 using ZenbeRex.DataTransfer;
 using ParameterManager;
 
-using ZenbeRex.Core.Services.DataTransfer;
 
 namespace Sylarel.Modules.src.Utils
 {

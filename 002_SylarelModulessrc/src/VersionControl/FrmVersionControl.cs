@@ -11,10 +11,9 @@ using DevExpress.XtraEditors.Controls;
 
 using AuthorizationManager;
 using AuthorizationManager.NCAuth;
-using Sylarel.Network.Gis;
 using Sylarel.Interop;
 using Sylarel.Windows.Forms;
-using Sylarel.Windows.Forms.FormFooterPanel;
+using static Sylarel.Windows.Forms.FormFooterPanel;
 using Sylarel.Topology.Geometries;
 
 using Login.Authentication;
@@ -22,7 +21,6 @@ using Login.Authentication;
 using NETUtils.GUI;
 using NETUtils.GUI.Utils.MessageBoxEx;
 
-using ZenbeRex.Core.Services.DataTransfer;
 using ZenbeRex.DataTransfer;
 
 using Sylarel.Modules.Properties;

@@ -42,7 +42,7 @@ namespace Sylarel.Modules.src.Operators.CustomEditors
         /// <summary>
         /// Shared by all instances; assign it before any list reads `Items`.
         /// </summary>
-        public static NcEntCl.DataTransfer.Project[] projects;
+        public static ZenbeRex.DataTransfer.Project[] projects;
 
         TextEditStyles _textEditStyle;
 

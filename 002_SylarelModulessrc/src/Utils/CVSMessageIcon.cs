@@ -1,0 +1,9 @@
+namespace Sylarel.Modules.src.Utils
+{
+    internal enum CVSMessageIcon
+    {
+        Error,
+        Warning,
+        Information
+    }
+}
