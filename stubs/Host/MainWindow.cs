@@ -63,7 +63,7 @@ namespace Sylarel.Host
         {
             foreach (string name in (ConfigurationManager.AppSettings["Modules"] ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                Assembly module = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name));
+                Assembly module = Assembly.Load(AssemblyName.GetAssemblyName(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name)));
                 foreach (Type start in module.GetTypes().Where(t => typeof(ISylarelModule).IsAssignableFrom(t) && !t.IsAbstract))
                 {
                     ((ISylarelModule)Activator.CreateInstance(start)).Initialize();
