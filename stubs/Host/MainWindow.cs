@@ -94,6 +94,9 @@ namespace Sylarel.Host
                         drawing.Save();
                         answer = "Success";
                         break;
+                    case "OPTIONS":
+                        answer = new OptionsDialog().ShowDialog(this).ToString();
+                        break;
                     case "QUIT":
                         Close();
                         answer = "Success";

@@ -16,7 +16,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Web;
 using System.Xml;
 using System.Xml.Linq;
 using NetTopologySuite.IO;
@@ -64,9 +63,8 @@ namespace Enterprise.Server
             byte[] body = new byte[0];
             try
             {
-                NameValueCollection fields = context.Request.HttpMethod == "POST"
-                    ? HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd())
-                    : context.Request.QueryString;
+                NameValueCollection fields = Fields(context.Request.HttpMethod == "POST"
+                    ? new StreamReader(context.Request.InputStream).ReadToEnd() : context.Request.Url.Query.TrimStart('?'));
                 lock (_lock)
                 {
                     body = Answer(context.Request.Url.AbsolutePath.Split('/').Last(), fields, context.Request.Url.GetLeftPart(UriPartial.Authority), context.Response);
@@ -78,6 +76,18 @@ namespace Enterprise.Server
             }
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
+        }
+
+        /// <summary>The fields of a form body or a query string.</summary>
+        private static NameValueCollection Fields(string text)
+        {
+            var fields = new NameValueCollection();
+            foreach (string pair in text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                fields.Add(Uri.UnescapeDataString(parts[0].Replace('+', ' ')), parts.Length > 1 ? Uri.UnescapeDataString(parts[1].Replace('+', ' ')) : "");
+            }
+            return fields;
         }
 
         private byte[] Answer(string method, NameValueCollection f, string root, HttpListenerResponse response)

@@ -46,10 +46,11 @@ namespace Sylarel.Modules.src.GlobalSettings
             // Only a modal result of 1 writes to the drawing. Any other value leaves it unchanged.
             if (modalresult == 1)
             {
-                // Settings are saved only when service, project and template are all set.
-                // Otherwise the drawing's "ZenbeRex" property, the one CmdCheckOut reads, is
-                // overwritten with an empty value.
-                if (!string.IsNullOrEmpty(ucGlobalSettings.ServiceUrl) && ucGlobalSettings.Project != null && ucGlobalSettings.Template != null)
+                // Settings are saved only when service, project and template are all set (the page
+                // gives an unnamed project or template when none is selected). Otherwise the
+                // drawing's "ZenbeRex" property, the one CmdCheckOut reads, is overwritten with an
+                // empty value.
+                if (!string.IsNullOrEmpty(ucGlobalSettings.ServiceUrl) && !string.IsNullOrEmpty(ucGlobalSettings.Project.Name) && !string.IsNullOrEmpty(ucGlobalSettings.Template.Name))
                 {
                     EntClSettings.SaveToActiveNCZ(new EntClSettings(this.ucGlobalSettings.ServiceUrl, ucGlobalSettings.Project, this.ucGlobalSettings.Template) { FileAfterCheckOut = ucGlobalSettings.FileAfterCheckOut, FileBeforeCheckIn = ucGlobalSettings.FileBeforeCheckIn });
                     ucGlobalSettings = null;

@@ -57,6 +57,7 @@ namespace Sylarel.Modules.src.GlobalSettings
             // These buttons are added after the dropdown button created by the designer.
             cmbServerServiceAddress.Properties.Buttons.Add(btnGetProjectsAndTemplates);
             cmbServerServiceAddress.Properties.Buttons.Add(btnRefresh);
+            RefreshServices(false);
 
 
             // Saved settings from the active drawing replace the transfer settings before the
@@ -69,6 +70,7 @@ namespace Sylarel.Modules.src.GlobalSettings
                 var serviceUrl = EntClUtils.CvsDataTransfer.Settings.ServiceURL;
                 if (!string.IsNullOrEmpty(serviceUrl))
                 {
+                    EntClUtils.CvsDataTransfer.ServiceUrl = serviceUrl;
                     AddService(serviceUrl);
                     // The service must be selected before the saved project is added, because
                     // selecting a service clears the project list.
@@ -258,6 +260,7 @@ namespace Sylarel.Modules.src.GlobalSettings
                     {
                         AddProject(project);
                     }
+                    SylarelHistory.Add("EntCl.ServiceUrl", serviceUrl);
                 }
             }
         }

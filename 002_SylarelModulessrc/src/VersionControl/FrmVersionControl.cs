@@ -78,6 +78,7 @@ namespace Sylarel.Modules.src.VersionControl
                 Kind = ButtonPredefines.Glyph
             };
             cmbServerServiceAddress.Properties.Buttons.Add(btnRefresh);
+            RefreshServices(false);
             
             _dataTransfer = new SylarelDataTransfer();
             
