@@ -97,6 +97,10 @@ namespace Sylarel.Host
                     case "OPTIONS":
                         answer = new OptionsDialog().ShowDialog(this).ToString();
                         break;
+                    case "WORKFLOW":
+                        new WorkflowWindow(argument == null ? null : Path.GetFullPath(argument)).Show(this);
+                        answer = "Success";
+                        break;
                     case "QUIT":
                         Close();
                         answer = "Success";
