@@ -59,6 +59,13 @@ namespace Tests
             _server.Start();
         }
 
+        /// <summary>The task's result, waiting at most a minute.</summary>
+        public static T R<T>(this Task<T> task)
+        {
+            if (!task.Wait(60000)) throw new TimeoutException("The work on the UI thread did not end.");
+            return task.Result;
+        }
+
         public static T Ui<T>(Func<T> f) { return (T)Window.Invoke(f); }
         public static void Ui(Action a) { Window.Invoke(a); }
 

@@ -45,7 +45,7 @@ namespace Tests
                 return 0;
             });
             LoginTests.SignIn("demo", "demo");
-            typed.Wait();
+            typed.R();
             Host.Ui(() =>
             {
                 Assert.Equal(new[] { "Merkez", "Kuzey" }, Combo(dialog, "cmbProjects").Properties.Items.Cast<object>().Select(o => o.ToString()));
@@ -54,7 +54,7 @@ namespace Tests
                 Host.Control<ButtonEdit>(dialog, "btnAfterCheckOut").Text = "after.NWFX";
                 Host.Control<Button>(dialog, "btnOK").PerformClick();
             });
-            Assert.Equal("OK", closed.Result);
+            Assert.Equal("OK", closed.R());
             EntClSettings saved = EntClSettings.GetFromActiveNCZ();
             Assert.Equal(DataTransferTests.ServiceUrl + " Merkez Parseller after.NWFX", saved.ServiceURL + " " + saved.Project.Name + " " + saved.Template.Name + " " + saved.FileAfterCheckOut);
             Assert.Contains(DataTransferTests.ServiceUrl, SylarelHistory.Get("EntCl.ServiceUrl"));
@@ -68,7 +68,7 @@ namespace Tests
                 Combo(dialog, "cmbTemplates").SelectedIndex = -1;
                 Host.Control<Button>(dialog, "btnOK").PerformClick();
             });
-            closed.Wait();
+            closed.R();
             Assert.False(EntClSettings.IsExistInActiveNCZ);
         }
 
@@ -106,13 +106,13 @@ namespace Tests
             });
             Form login = Host.WaitForm("FrmLogIn");
             Host.Ui(() => login.Close());
-            clicked.Wait();
+            clicked.R();
             Host.Ui(() =>
             {
                 Assert.Empty(Combo(dialog, "cmbProjects").Properties.Items);
                 dialog.Close();
             });
-            closed.Wait();
+            closed.R();
         }
     }
 }

@@ -65,6 +65,7 @@ namespace Sylarel.Modules.src.SylarelCommands
                 // in the drawing.
                 string value = Marshal.PtrToStringAnsi(p, size);
                 EntClUtils.CvsDataTransfer.Settings = EntClSettings.GetFromXML(value);
+                EntClUtils.CvsDataTransfer.ServiceUrl = EntClUtils.CvsDataTransfer.Settings.ServiceURL;
                 EntClUtils.CvsDataTransfer.Settings.Template.BaseMap = null;
                 ISylarelRunResult result = ClientOperations.DoCheckout(EntClUtils.CvsDataTransfer, false);
                 // Failures are shown only when they carry a message. A failure with an empty
