@@ -65,13 +65,13 @@ namespace Tests
         public void ChangesDialogShowsRecordsValuesAndConflicts()
         {
             var client = new SylarelDataTransfer { ServiceUrl = DataTransferTests.ServiceUrl, Settings = new EntClSettings() };
-            const string area = "POLYGON ((110 10, 190 10, 190 90, 110 90, 110 10))";
+            const string area = "POLYGON ((110 110, 190 110, 190 190, 110 190, 110 110))";
             DataSet mine = DataTransferTests.CheckOut(client, area, out string myVersion);
             DataSet theirs = DataTransferTests.CheckOut(client, area, out string theirVersion);
-            theirs.Tables["PARSEL"].Rows.Find(2)["ADA"] = "500";
+            theirs.Tables["PARSEL"].Rows.Find(4)["ADA"] = "500";
             Assert.True(client.CheckIn("Merkez", "Parseller", theirVersion, DataTransferTests.Send(client, theirs, theirVersion).ConflictVersions));
-            mine.Tables["PARSEL"].Rows.Find(2)["ADA"] = "600";
-            mine.Tables["PARSEL"].Rows.Find(2)["GEOMETRY"] = "POLYGON ((100 0, 200 0, 200 50, 100 50, 100 0))";
+            mine.Tables["PARSEL"].Rows.Find(4)["ADA"] = "600";
+            mine.Tables["PARSEL"].Rows.Find(4)["GEOMETRY"] = "POLYGON ((100 100, 200 100, 200 150, 100 150, 100 100))";
             ChangeInfo changes = DataTransferTests.Send(client, mine, myVersion);
 
             Host.Ui(() =>
@@ -86,7 +86,7 @@ namespace Tests
                     Assert.Equal("Değiştirildi", record.Text);
                     tree.SelectedNode = record;
                     ListViewItem ada = list.Items.Cast<ListViewItem>().Single(i => i.Text == "ADA");
-                    Assert.Equal(new[] { "101", "600" }, new[] { ada.SubItems[1].Text, ada.SubItems[2].Text });
+                    Assert.Equal(new[] { "102", "600" }, new[] { ada.SubItems[1].Text, ada.SubItems[2].Text });
                     ListViewItem areaRow = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Alan");
                     Assert.Equal(new[] { "10000", "5000" }, new[] { areaRow.SubItems[1].Text, areaRow.SubItems[2].Text });
 
@@ -95,7 +95,7 @@ namespace Tests
                     conflict.Expand();
                     Assert.Equal("PARSEL (1)", conflict.Nodes[0].Text);
                     Host.Control<Button>(form, "btnShowCurrent").PerformClick();
-                    Assert.Equal("POLYGON ((100 0, 200 0, 200 50, 100 50, 100 0))", SylarelApplication.Current.Highlighted);
+                    Assert.Equal("POLYGON ((100 100, 200 100, 200 150, 100 150, 100 100))", SylarelApplication.Current.Highlighted);
                 }
             });
         }
