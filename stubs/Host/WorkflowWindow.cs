@@ -21,7 +21,7 @@ namespace Sylarel.Host
         {
             Text = "İş Akışı";
             Size = new System.Drawing.Size(640, 400);
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             foreach (var provider in SylarelWorkflowFactory._WorkflowManager.Providers)
             {
                 for (int i = 0; i < provider.Operators.Count; i++) _available.Items.Add(new Item(provider.Operators.GetItem(i)));

@@ -183,6 +183,7 @@ namespace DevExpress.XtraEditors
     /// <summary>A text box with a small button for each of its EditorButtons.</summary>
     public class ButtonEdit : TextEdit
     {
+        private readonly ToolTip _toolTip = new ToolTip();
         private readonly FlowLayoutPanel _buttonPanel = new FlowLayoutPanel { Dock = DockStyle.Right, AutoSize = true, WrapContents = false, Margin = Padding.Empty };
 
         public ButtonEdit() : this(new RepositoryItemButtonEdit(), new TextBox()) { }
@@ -208,6 +209,7 @@ namespace DevExpress.XtraEditors
                 EditorButton editorButton = Properties.Buttons[i];
                 var button = new Button { Width = 24, Height = 21, Margin = Padding.Empty, Image = editorButton.Image, Text = editorButton.Image == null ? "..." : "", Tag = editorButton };
                 button.Click += (s, e) => PerformClick(editorButton);
+                _toolTip.SetToolTip(button, editorButton.ToolTip);
                 _buttonPanel.Controls.Add(button);
             }
         }
