@@ -38,7 +38,7 @@ namespace Tests
             return table;
         }
 
-        /// <summary>A Check Out operator on Kuzey/Binalar, with the area as its input.</summary>
+        /// <summary>A Check Out operator on Kuzey/Binalar, with the area (if any) as its input.</summary>
         internal static ISylarelOperator CheckOutOperator(string incoming, string area)
         {
             ISylarelOperator op = WorkflowTests.New<CheckOutOperator>();
@@ -46,7 +46,7 @@ namespace Tests
             op.Variables[1].Value = DataTransferTests.ServiceUrl;
             op.Variables[3].Value = "Kuzey";
             op.Variables[4].Value = "Binalar";
-            op.Inputs[0].DataCollection.Add(Area(area));
+            if (area != null) op.Inputs[0].DataCollection.Add(Area(area));
             return op;
         }
 
@@ -60,8 +60,12 @@ namespace Tests
         [Fact]
         public void OperatorChecksOutIntoTheIncomingFolderAndOpensTheVersion()
         {
-            ISylarelOperator op = CheckOutOperator(_incoming, "POLYGON ((0 0, 50 0, 50 50, 0 50, 0 0))");
-            Assert.True(Host.Begin(op.Run).R().Success);
+            var workflow = new SylarelWorkflow();
+            workflow.Operators.Add(WorkflowTests.New<SelectGeometryOperator>());
+            workflow.Operators[0].Variables[3].Value = 1;
+            workflow.Operators.Add(CheckOutOperator(_incoming, null));
+            Host.Ui(() => SylarelApplication.Current.Sylarel.World = new Sylarel.Interop.NMath.WorldType(0, 0, 50, 50));
+            Assert.True(Host.Begin(() => workflow.Run(0, true, false, false)).R().Success);
 
             SylarelDrawing drawing = SylarelApplication.Current.Sylarel;
             string version = drawing.Version.Name;
