@@ -82,7 +82,7 @@ namespace Sylarel.Host
                 table.Controls.Add(new Label { Text = variable.Name, AutoSize = true });
                 Control editor = Editor(variable);
                 editor.Name = "var" + table.Controls.Count / 2;
-                editor.Dock = DockStyle.Fill;
+                editor.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 table.Controls.Add(editor);
             }
             var close = new Button { Text = "Tamam", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
@@ -112,7 +112,7 @@ namespace Sylarel.Host
                 string[] init = (variable.InitString ?? "").Split(new[] { '=' }, 2);
                 if (init.Length == 2) item.GetType().GetProperty(init[0]).SetValue(item, init[1]);
                 var combo = new ComboBoxEdit(item) { Text = Convert.ToString(variable.Value) };
-                combo.SelectedIndexChanged += (s, e) => set(combo.Text);
+                combo.SelectedIndexChanged += (s, e) => set(combo.SelectedItem != null ? combo.SelectedItem.ToString() : combo.Text);
                 combo.Leave += (s, e) => { if (combo.Text != Convert.ToString(variable.Value)) set(combo.Text); };
                 return combo;
             }

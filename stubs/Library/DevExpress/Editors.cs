@@ -192,21 +192,22 @@ namespace DevExpress.XtraEditors
         {
             Controls.Add(_buttonPanel);
             properties.Buttons.Changed += (s, e) => BuildButtons();
+            BuildButtons();
         }
 
         public new RepositoryItemButtonEdit Properties { get { return (RepositoryItemButtonEdit)base.Properties; } }
 
         public event ButtonPressedEventHandler ButtonClick;
 
-        /// <summary>The buttons that the edit shows; a combo box shows its first as its own drop-down.</summary>
-        protected virtual int FirstShownButton { get { return 0; } }
+        /// <summary>Whether the edit shows the button; a combo box's own drop-down stands for its Combo button.</summary>
+        protected virtual bool Shows(EditorButton button) { return true; }
 
         private void BuildButtons()
         {
             _buttonPanel.Controls.Clear();
-            for (int i = FirstShownButton; i < Properties.Buttons.Count; i++)
+            foreach (EditorButton editorButton in Properties.Buttons)
             {
-                EditorButton editorButton = Properties.Buttons[i];
+                if (!Shows(editorButton)) continue;
                 var button = new Button { Width = 24, Height = 21, Margin = Padding.Empty, Image = editorButton.Image, Text = editorButton.Image == null ? "..." : "", Tag = editorButton };
                 button.Click += (s, e) => PerformClick(editorButton);
                 _toolTip.SetToolTip(button, editorButton.ToolTip);
@@ -230,8 +231,8 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>
-    /// A combo box showing Properties.Items; the list is read again each time it drops down, so
-    /// a repository item that rebuilds its Items on each read fills it.
+    /// A combo box showing Properties.Items; the list is read again each time the box is entered,
+    /// clicked or dropped down, so a repository item that rebuilds its Items on each read fills it.
     /// </summary>
     public class ComboBoxEdit : ButtonEdit
     {
@@ -242,7 +243,9 @@ namespace DevExpress.XtraEditors
         public ComboBoxEdit(RepositoryItemComboBox properties) : base(properties, new ComboBox())
         {
             Combo.SelectedIndexChanged += (s, e) => { if (!_syncing) SelectedIndexChanged?.Invoke(this, e); };
-            Combo.DropDown += (s, e) => { var items = Properties.Items; SyncItems(); };
+            Combo.DropDown += (s, e) => ReadItems();
+            Combo.Enter += (s, e) => ReadItems();
+            Combo.MouseDown += (s, e) => ReadItems();
             properties.ItemsCore.Changed += (s, e) => SyncItems();
             SyncItems();
         }
@@ -251,13 +254,20 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemComboBox Properties { get { return (RepositoryItemComboBox)base.Properties; } }
 
-        protected override int FirstShownButton { get { return 1; } }
+        protected override bool Shows(EditorButton button) { return button.Kind != ButtonPredefines.Combo; }
 
         public event EventHandler SelectedIndexChanged;
 
         public object SelectedItem { get { return Combo.SelectedItem; } set { Combo.SelectedItem = value; } }
 
         public int SelectedIndex { get { return Combo.SelectedIndex; } set { Combo.SelectedIndex = value; } }
+
+        /// <summary>Reads Properties.Items again, which a repository item may rebuild on each read.</summary>
+        private void ReadItems()
+        {
+            var items = Properties.Items;
+            SyncItems();
+        }
 
         private void SyncItems()
         {
