@@ -15,15 +15,7 @@ namespace Tests
 {
     public class CheckInTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "entcl-in-" + Guid.NewGuid().ToString("N"));
-
-        public CheckInTests()
-        {
-            Host.StartServer();
-            Logining.Login("demo", "demo");
-            Directory.CreateDirectory(_folder);
-            Host.Ui(() => SylarelApplication.Current.Sylarel.New(Path.Combine(_folder, "start.ncz")));
-        }
+        private readonly string _folder = Host.SignedInWithNewDrawing();
 
         /// <summary>Checks out Kuzey/Binalar around the Kütüphane and gives the version's data file.</summary>
         private string CheckOut()

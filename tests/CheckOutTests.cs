@@ -20,15 +20,7 @@ namespace Tests
 {
     public class CheckOutTests
     {
-        private readonly string _incoming = Path.Combine(Path.GetTempPath(), "entcl-in-" + Guid.NewGuid().ToString("N"));
-
-        public CheckOutTests()
-        {
-            Host.StartServer();
-            Logining.Login("demo", "demo");
-            Directory.CreateDirectory(_incoming);
-            Host.Ui(() => SylarelApplication.Current.Sylarel.New(Path.Combine(_incoming, "start.ncz")));
-        }
+        private readonly string _incoming = Host.SignedInWithNewDrawing();
 
         private static SpatialTable Area(string wkt)
         {

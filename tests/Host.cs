@@ -66,6 +66,17 @@ namespace Tests
             return task.Result;
         }
 
+        /// <summary>Starts the server, signs in, and makes a new drawing active in a fresh folder, which it gives.</summary>
+        public static string SignedInWithNewDrawing()
+        {
+            StartServer();
+            Login.Authentication.Logining.Login("demo", "demo");
+            string folder = Path.Combine(Path.GetTempPath(), "entcl-in-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Ui(() => Sylarel.Interop.SylarelApplication.Current.Sylarel.New(Path.Combine(folder, "start.ncz")));
+            return folder;
+        }
+
         public static T Ui<T>(Func<T> f) { return (T)Window.Invoke(f); }
         public static void Ui(Action a) { Window.Invoke(a); }
 
