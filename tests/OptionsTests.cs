@@ -107,9 +107,18 @@ namespace Tests
             Form login = Host.WaitForm("FrmLogIn");
             Host.Ui(() => login.Close());
             clicked.R();
+            Host.Begin(() =>
+            {
+                ComboBoxEdit service = Combo(dialog, "cmbServerServiceAddress");
+                service.Text = "typed";
+                service.PerformClick(service.Properties.Buttons[2]);
+                return 0;
+            }).R();
             Host.Ui(() =>
             {
                 Assert.Empty(Combo(dialog, "cmbProjects").Properties.Items);
+                Assert.Equal("", Combo(dialog, "cmbServerServiceAddress").Text);
+                Assert.Equal(DataTransferTests.ServiceUrl, Combo(dialog, "cmbServerServiceAddress").Properties.Items[0]);
                 dialog.Close();
             });
             closed.R();

@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Login.Authentication;
@@ -133,10 +134,16 @@ namespace Tests
             {
                 var service = (ComboBoxEdit)dialog.Controls.Find("var1", true).Single();
                 service.SelectedIndex = 0;
+                Assert.Equal(new[] { "Merkez", "Kuzey" }, CmbProject.projects.Select(p => p.Name));
+                CmbProject.projects = null;
+                service.PerformClick(service.Properties.Buttons[1]);
+                Assert.Null(CmbProject.projects);
+                var typed = new KeyPressEventArgs('x');
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog.Controls.Find("var2", true).Single().Controls.OfType<ComboBox>().Single(), new object[] { typed });
+                Assert.True(typed.Handled);
                 dialog.Close();
             });
             Assert.Equal(DataTransferTests.ServiceUrl, checkOut.Variables[1].Value);
-            Assert.Equal(new[] { "Merkez", "Kuzey" }, CmbProject.projects.Select(p => p.Name));
         }
     }
 }

@@ -166,7 +166,7 @@ namespace Sylarel.Modules.src.GlobalSettings
 
         private void cmbServerServiceAddress_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
         {
-            if (e.Button.ToString() == btnGetProjectsAndTemplates.ToString())
+            if (e.Button == btnGetProjectsAndTemplates)
             {
                 var selectedServiceUrl = ((ComboBoxEdit)sender).SelectedItem;
                 if (selectedServiceUrl != null && !string.IsNullOrEmpty(selectedServiceUrl.ToString()))
@@ -174,7 +174,7 @@ namespace Sylarel.Modules.src.GlobalSettings
                     FillProjects(selectedServiceUrl.ToString());
                 }
             }
-            else if (e.Button.ToString() == btnRefresh.ToString())
+            else if (e.Button == btnRefresh)
             {
                 RefreshServices(true);
             }

@@ -59,8 +59,8 @@ namespace DevExpress.XtraEditors.Controls
         public ButtonPredefines Kind { get; set; }
         public string ToolTip { get; set; }
         public Image Image { get; set; }
-        // The module tells its glyph buttons apart by this text.
-        public override string ToString() { return Kind + " " + ToolTip; }
+        // A button without a caption is known by its kind alone, so two glyph buttons give the same text.
+        public override string ToString() { return Kind.ToString(); }
     }
 
     public class EditorButtonCollection : Collection<EditorButton>
@@ -233,6 +233,7 @@ namespace DevExpress.XtraEditors
     /// <summary>
     /// A combo box showing Properties.Items; the list is read again each time the box is entered,
     /// clicked or dropped down, so a repository item that rebuilds its Items on each read fills it.
+    /// With DisableTextEditor it shows its text but takes no typing; HideTextEditor only picks.
     /// </summary>
     public class ComboBoxEdit : ButtonEdit
     {
@@ -246,6 +247,7 @@ namespace DevExpress.XtraEditors
             Combo.DropDown += (s, e) => ReadItems();
             Combo.Enter += (s, e) => ReadItems();
             Combo.MouseDown += (s, e) => ReadItems();
+            Combo.KeyPress += (s, e) => e.Handled |= Properties.TextEditStyle == TextEditStyles.DisableTextEditor;
             properties.ItemsCore.Changed += (s, e) => SyncItems();
             SyncItems();
         }
@@ -275,7 +277,7 @@ namespace DevExpress.XtraEditors
             _syncing = true;
             try
             {
-                Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
+                Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.HideTextEditor ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
                 object selected = Combo.SelectedItem;
                 string text = Combo.Text;
                 Combo.Items.Clear();
@@ -285,7 +287,7 @@ namespace DevExpress.XtraEditors
                 }
                 int index = selected == null ? -1 : Combo.Items.IndexOf(selected);
                 if (index >= 0) Combo.SelectedIndex = index;
-                else if (Combo.DropDownStyle == ComboBoxStyle.DropDown) Combo.Text = selected == null ? text : "";
+                else if (Combo.DropDownStyle == ComboBoxStyle.DropDown) Combo.Text = text;
             }
             finally
             {

@@ -55,7 +55,7 @@ namespace Sylarel.Modules.src.Operators.CustomEditors
 
         void CmbService_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
-            if (e.Button.ToString() == btnGetProjectsAndTemplates.ToString())
+            if (e.Button == btnGetProjectsAndTemplates)
             {
                 object selectedItem = ((ComboBoxEdit)sender).SelectedItem;
                 if (selectedItem != null && !string.IsNullOrEmpty(selectedItem.ToString()))
@@ -63,7 +63,7 @@ namespace Sylarel.Modules.src.Operators.CustomEditors
                     this.FillProjects(selectedItem.ToString());
                 }
             }
-            else if (e.Button.ToString() == btnRefresh.ToString())
+            else if (e.Button == btnRefresh)
             {
                 this.RefreshServices();
             }

@@ -49,7 +49,7 @@ namespace Sylarel.Modules.src.Operators.CustomEditors
         public CmbProject()
         {
             // This assignment goes through the override below and is stored in `_textEditStyle`.
-            base.TextEditStyle = TextEditStyles.DisableTextEditor;
+            this.TextEditStyle = TextEditStyles.DisableTextEditor;
         }
 
         /// <summary>
