@@ -86,6 +86,11 @@ namespace Tests
                     Assert.Equal(theirVersion, conflict.Text);
                     conflict.Expand();
                     Assert.Equal("PARSEL (1)", conflict.Nodes[0].Text);
+                    conflict.Nodes[0].Expand();
+                    tree.SelectedNode = conflict.Nodes[0].Nodes[0];
+                    ada = list.Items.Cast<ListViewItem>().Single(i => i.Text == "ADA");
+                    Assert.Equal(new[] { "102", "600" }, new[] { ada.SubItems[1].Text, ada.SubItems[2].Text });
+                    tree.SelectedNode = record;
                     Host.Control<Button>(form, "btnShowCurrent").PerformClick();
                     Assert.Equal("POLYGON ((100 100, 200 100, 200 150, 100 150, 100 100))", SylarelApplication.Current.Highlighted);
                 }
@@ -100,6 +105,16 @@ namespace Tests
             Assert.StartsWith("Projenizde hatalı geometriler bulunmaktadır.", CheckOutTests.Message());
             Assert.False(run.R().Success);
             Assert.False(SylarelApplication.Current.Sylarel.Version.IsCommitted);
+        }
+
+        [Fact]
+        public void InvalidGeometryInAnyInputTableStopsTheOperator()
+        {
+            Host.Ui(() => EntClSettings.SaveToActiveNCZ(new EntClSettings()));
+            ISylarelOperator op = CheckInOperator(false);
+            op.Inputs[0].DataCollection.Add(CheckOutTests.Area("POLYGON ((0 0, 1 0, 1 1, 0 1, 0 0))"));
+            op.Inputs[0].DataCollection.Add(CheckOutTests.Area("POLYGON ((10 60, 40 90, 40 60, 10 90, 10 60))"));
+            Assert.StartsWith("Projenizde hatalı geometriler bulunmaktadır.", Host.Ui(op.Run).Message);
         }
 
         [Fact]

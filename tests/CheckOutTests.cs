@@ -22,7 +22,7 @@ namespace Tests
     {
         private readonly string _incoming = Host.SignedInWithNewDrawing();
 
-        private static SpatialTable Area(string wkt)
+        internal static SpatialTable Area(string wkt)
         {
             var table = new SpatialTable();
             table.Columns.Add(SpatialTable.GeometryColumn);

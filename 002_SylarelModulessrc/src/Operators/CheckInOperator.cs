@@ -131,25 +131,30 @@ namespace Sylarel.Modules.src.Operators
                     pb._ShowPercent(Inputs.Count, 0, 0, MultiLang.ml.ml_string(153,"Geometri kontrolü yapılıyor..."));
                     for (int i = 0; i < Inputs.Count; i++)
                     {
-                        // Only the first item of each input's data collection is checked.
-                        IDataTable dataTable = Inputs.GetItem(i).DataCollection.GetItem(0) as IDataTable;
-                        if (dataTable != null)
+                        // Every item of each input's data collection is checked.
+                        for (int j = 0; j < Inputs.GetItem(i).DataCollection.Count; j++)
                         {
-                            // Tables are opened if needed and closed after the scan, even ones
-                            // that were open before.
-                            if (dataTable.IsClosed)
-                                dataTable.Open();
-                            while (dataTable.Next())
+                            IDataTable dataTable = Inputs.GetItem(i).DataCollection.GetItem(j) as IDataTable;
+                            if (dataTable != null)
                             {
-                                IDataRow drw = dataTable.Current;
-                                // Rows without geometry count as valid; scanning continues to the
-                                // end after a hit.
-                                if (drw.Geometry != null && !drw.Geometry.IsValid)
+                                // Tables are opened if needed for the scan, and only those are
+                                // closed after it.
+                                bool wasClosed = dataTable.IsClosed;
+                                if (wasClosed)
+                                    dataTable.Open();
+                                while (dataTable.Next())
                                 {
-                                    containsInvalidGeo = true;
+                                    IDataRow drw = dataTable.Current;
+                                    // Rows without geometry count as valid; scanning continues to the
+                                    // end after a hit.
+                                    if (drw.Geometry != null && !drw.Geometry.IsValid)
+                                    {
+                                        containsInvalidGeo = true;
+                                    }
                                 }
+                                if (wasClosed)
+                                    dataTable.Close();
                             }
-                            dataTable.Close();
                         }
                         pb._UpdatePercent(i + 1);
                     }

@@ -484,10 +484,10 @@ namespace Sylarel.Modules.src.Operators
             String primary = GetPrimary(recordNode);
 
             if (recordNode.ParentNode != null && recordNode.ParentNode.Attributes["Name"] != null &&
-                recordNode.FirstChild != null && recordNode.FirstChild[primary] != null)
+                recordNode[primary] != null)
             {
                 String searchTableName = recordNode.ParentNode.Attributes["Name"].Value;
-                String searchPrimaryValue = recordNode.FirstChild[primary].InnerText;
+                String searchPrimaryValue = recordNode[primary].InnerText;
 
                 foreach (XmlNode tableNode in _changeInfo.ChangesXML.DocumentElement.ChildNodes)
                 {
@@ -495,8 +495,8 @@ namespace Sylarel.Modules.src.Operators
                     {
                         foreach (XmlNode rowNode in tableNode.ChildNodes)
                         {
-                            if (rowNode["Columns"] != null && rowNode["Columns"][primary] != null &&
-                                rowNode["Columns"][primary].InnerText.Equals(searchPrimaryValue))
+                            if (rowNode[primary] != null &&
+                                rowNode[primary].InnerText.Equals(searchPrimaryValue))
                             {
                                 return rowNode;
                             }

@@ -132,8 +132,8 @@ namespace Sylarel.Modules.src.Operators
         /// <returns></returns>
         public new DialogResult ShowDialog(IWin32Window owner)
         {
-            // The worker starts before the modal loop. It ends the dialog by setting
-            // `DialogResult`, either itself or through the completion handler.
+            // The worker starts before the modal loop. Its completion handler, on the UI thread,
+            // ends the dialog by setting `DialogResult`.
             this.StartGetChangesAsync();
             return base.ShowDialog(owner);
         }
@@ -206,9 +206,10 @@ namespace Sylarel.Modules.src.Operators
                                 {
                                     if (table != null)
                                     {
-                                        // Closed tables are opened for the scan, and each table is
-                                        // closed afterwards whether or not it was open before.
-                                        if (table.IsClosed)
+                                        // Closed tables are opened for the scan, and only those are
+                                        // closed afterwards.
+                                        bool wasClosed = table.IsClosed;
+                                        if (wasClosed)
                                             table.Open();
 
                                         while (table.Next())
@@ -223,7 +224,8 @@ namespace Sylarel.Modules.src.Operators
                                                 }
                                             }
                                         }
-                                        table.Close();
+                                        if (wasClosed)
+                                            table.Close();
                                     }
                                 }
                             }
@@ -384,21 +386,21 @@ namespace Sylarel.Modules.src.Operators
                             bool checkIn = _dataTransfer.CheckIn(_settings.Project.Name, _settings.Template.Name, _settings.CheckOutVersion, _conflictVersions);
                             if (checkIn)
                             {
-                                this.DialogResult = System.Windows.Forms.DialogResult.OK;
+                                e.Result = System.Windows.Forms.DialogResult.OK;
                             }
                             else
                             {
-                                this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                                e.Result = System.Windows.Forms.DialogResult.Cancel;
                             }
                         }
                         else
                         {
-                            this.DialogResult = System.Windows.Forms.DialogResult.OK;
+                            e.Result = System.Windows.Forms.DialogResult.OK;
                         }
                     }
                     else
                     {
-                        this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                        e.Result = System.Windows.Forms.DialogResult.Cancel;
                     }
                 }
                 else
@@ -409,13 +411,13 @@ namespace Sylarel.Modules.src.Operators
             }
             else
             {
-                this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                e.Result = System.Windows.Forms.DialogResult.Cancel;
             }
         }
 
         /// <summary>
-        /// Only failures are handled here; on success, `DialogResult` was already set inside
-        /// `DoWork`.
+        /// A failure is shown and cancels; otherwise the result that `DoWork` chose ends the
+        /// dialog.
         /// </summary>
         private void GetChangesWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -423,6 +425,10 @@ namespace Sylarel.Modules.src.Operators
             {
                 FormMessage.Show(e.Error);
                 this.DialogResult = DialogResult.Cancel;
+            }
+            else
+            {
+                this.DialogResult = (DialogResult)e.Result;
             }
         }
 
