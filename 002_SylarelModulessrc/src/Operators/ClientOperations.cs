@@ -103,7 +103,7 @@ namespace Sylarel.Modules.src.Operators
                         {
                             geo = dataTransfer.Settings.CheckOutGeometry;
                         }
-                        FrmCheckOut frmCheckOut = new FrmCheckOut(dataTransfer, dataTransfer.Settings, geo, autoConfirmForInfoDialogs);
+                        using FrmCheckOut frmCheckOut = new FrmCheckOut(dataTransfer, dataTransfer.Settings, geo, autoConfirmForInfoDialogs);
                         if (frmCheckOut.ShowDialog(SylarelApplication.MainWindow) == DialogResult.OK)
                         {
                             // The version file is expected at
@@ -221,7 +221,7 @@ namespace Sylarel.Modules.src.Operators
                             UserDetail userDetail = Logining.Login(SylarelApplication.MainWindow, true, rememberCheck);
                             if ((userDetail != null) && (!String.IsNullOrEmpty(userDetail.SessionID)))
                             {
-                                FrmCheckIn frmCheckIn = new FrmCheckIn(dataTransfer, autoConfirmForInfoDialogs, invalidGeoControl);
+                                using FrmCheckIn frmCheckIn = new FrmCheckIn(dataTransfer, autoConfirmForInfoDialogs, invalidGeoControl);
                                 if (frmCheckIn.ShowDialog(SylarelApplication.MainWindow) == DialogResult.OK)
                                 {
                                     // Only when ConfirmCheckIn is set is the version marked

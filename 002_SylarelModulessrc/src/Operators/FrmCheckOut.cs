@@ -157,6 +157,7 @@ namespace Sylarel.Modules.src.Operators
         /// </summary>
         private void DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            using WebClient webClient = sender as WebClient;
             if (e.Error != null)
             {
                 ShowError(e.Error);
@@ -164,7 +165,7 @@ namespace Sylarel.Modules.src.Operators
             }
 
             Exception exception;
-            if (!EntClUtils.ValidateResponse(sender as WebClient, out exception))
+            if (!EntClUtils.ValidateResponse(webClient, out exception))
             {
                 ShowError(exception);
                 return;
@@ -178,7 +179,7 @@ namespace Sylarel.Modules.src.Operators
 
         private void ExtractData_DoWork(object sender, DoWorkEventArgs e)
         {
-            WebClient webClient = new WebClient();
+            using WebClient webClient = new WebClient();
             webClient.UseDefaultCredentials = true;
 
             // These paths must match the ones built in `RunWorkerCompleted`.
@@ -273,9 +274,9 @@ namespace Sylarel.Modules.src.Operators
             {
                 string filePath = "";
 
-                // No separator is inserted here, so `InComingDirectory` must end with one to match
-                // the folder used by the download.
-                string[] files = Directory.GetFiles(_settings.InComingDirectory + Response.Version, "*.NCZ");
+                // The folder used by the download, whether or not `InComingDirectory` ends with a
+                // separator.
+                string[] files = Directory.GetFiles(Path.Combine(_settings.InComingDirectory, Response.Version), "*.NCZ");
 
                 if (files.Length > 0)
                 {

@@ -72,7 +72,7 @@ namespace Sylarel.Modules.src.SylarelCommands
                 // message passes silently.
                 if (!result.Success && !string.IsNullOrEmpty(result.Message))
                 {
-                    FormMessage.Show(result.Message, CVSMessageIcon.Information);
+                    FormMessage.Show(result.Message, CVSMessageIcon.Error);
                 }
             }
             return false;
