@@ -55,6 +55,10 @@ namespace Tests
             CheckOutTests.Message();
             Assert.Equal("Onaylı", Rows(list, 6)[0]);
             Assert.True(_client.GetReplicaCheckOuts("Kuzey", "Binalar", null).Single(r => r.Version == "VCa").Confirmed);
+            Host.Begin(() => { menu[0].PerformClick(); return 0; });
+            CheckOutTests.Message();
+            Assert.Equal("Onaylı değil", Rows(list, 6)[0]);
+            Assert.False(_client.GetReplicaCheckOuts("Kuzey", "Binalar", null).Single(r => r.Version == "VCa").Confirmed);
 
             Host.Begin(() => { menu[2].PerformClick(); return 0; });
             Answer(DialogResult.Yes);
@@ -65,6 +69,14 @@ namespace Tests
             Answer(DialogResult.Yes);
             Assert.Equal(new[] { "VCc" }, Rows(list, 2));
             Assert.DoesNotContain(_client.GetReplicaCheckOuts("Kuzey", "Binalar", null), r => r.Version.StartsWith("VC"));
+
+            Host.Begin(() =>
+            {
+                Host.Control<ComboBoxEdit>(window, "cmbServerServiceAddress").Text = "http://localhost:1/NCWebgisService.asmx";
+                Host.Control<SimpleButton>(window, "btnSearch").PerformClick();
+                return 0;
+            });
+            Assert.NotEmpty(CheckOutTests.Message());
             Host.Ui(window.Close);
         }
 

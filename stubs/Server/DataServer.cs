@@ -128,7 +128,7 @@ namespace Enterprise.Server
                     answer = Result(RejectChanges(f["version"]));
                     break;
                 case "ConfirmVersion":
-                    answer = Result(ConfirmVersion(f["version"]));
+                    answer = Result(ConfirmVersion(f["version"], f["confirmed"] != "False"));
                     break;
                 default:
                     throw new InvalidOperationException("Unknown method: " + method);
@@ -407,10 +407,10 @@ namespace Enterprise.Server
             return true;
         }
 
-        private bool ConfirmVersion(string version)
+        private bool ConfirmVersion(string version, bool confirmed)
         {
             XElement versions = Versions();
-            Version(versions, version).SetAttributeValue("Confirmed", true);
+            Version(versions, version).SetAttributeValue("Confirmed", confirmed);
             versions.Save(VersionsFile);
             return true;
         }

@@ -326,12 +326,14 @@ namespace Sylarel.Modules.src.VersionControl
                     string tempName = lvReplicas.SelectedItems[0].SubItems[1].Text;
                     string version = lvReplicas.SelectedItems[0].SubItems[2].Text;
                     string userName = lvReplicas.SelectedItems[0].SubItems[3].Text;
+                    // An approved version has its approval removed, as the menu offers.
+                    bool confirm = lvReplicas.SelectedItems[0].SubItems[6].Text != STR_ONAYLI;
 
-                    if (_dataTransfer.ConfirmVersion(projName, tempName, version))
+                    if (_dataTransfer.ConfirmVersion(projName, tempName, version, confirm))
                     {
-                        // The cell is updated locally instead of re-querying. It must be set to
-                        // STR_ONAYLI so the context menu recognizes the new state.
-                        lvReplicas.SelectedItems[0].SubItems[6].Text = STR_ONAYLI;
+                        // The cell is updated locally instead of re-querying, with the texts the
+                        // context menu recognizes.
+                        lvReplicas.SelectedItems[0].SubItems[6].Text = confirm ? STR_ONAYLI : STR_ONAYLI_DEGIL;
                         FormMessage.Show(MultiLang.ml.ml_string(140, "İşlem başarılı şekilde gerçekleşti."), CVSMessageIcon.Information);
                     }                    
                 }
@@ -375,6 +377,10 @@ namespace Sylarel.Modules.src.VersionControl
                 // transfer object holds.
                 _dataTransfer.ServiceUrl = cmbServerServiceAddress.Text;
                 FillReplicaInfos();
+            }
+            catch (Exception ex)
+            {
+                FormMessage.Show(ex.Message, CVSMessageIcon.Error);
             }
             finally
             {

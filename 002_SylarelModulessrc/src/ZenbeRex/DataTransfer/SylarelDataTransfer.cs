@@ -108,9 +108,10 @@ namespace ZenbeRex.DataTransfer
             return Answer(Post("RejectChanges", "project", project, "template", template, "version", version));
         }
 
-        public bool ConfirmVersion(string project, string template, string version)
+        /// <summary>Confirms the version, or with confirmed false removes its confirmation.</summary>
+        public bool ConfirmVersion(string project, string template, string version, bool confirmed = true)
         {
-            return Answer(Post("ConfirmVersion", "project", project, "template", template, "version", version));
+            return Answer(Post("ConfirmVersion", "project", project, "template", template, "version", version, "confirmed", confirmed.ToString()));
         }
 
         private static bool Answer(XmlDocument response)
