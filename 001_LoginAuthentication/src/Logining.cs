@@ -40,7 +40,7 @@ namespace Login.Authentication
             var auth = new Authorization()
             {
                 ClientForceIP = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(x => x.AddressFamily == AddressFamily.InterNetwork)
-                .ToString(),
+                ?.ToString(),
                 FireExceptions = true
             };
 
@@ -133,7 +133,7 @@ namespace Login.Authentication
         {
             var auth = new Authorization()
             {
-                ClientForceIP = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(x => x.AddressFamily == AddressFamily.InterNetwork).ToString(),
+                ClientForceIP = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(x => x.AddressFamily == AddressFamily.InterNetwork)?.ToString(),
                 FireExceptions = true
             };
 

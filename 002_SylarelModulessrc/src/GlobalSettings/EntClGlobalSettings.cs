@@ -53,13 +53,15 @@ namespace Sylarel.Modules.src.GlobalSettings
                 if (!string.IsNullOrEmpty(ucGlobalSettings.ServiceUrl) && !string.IsNullOrEmpty(ucGlobalSettings.Project.Name) && !string.IsNullOrEmpty(ucGlobalSettings.Template.Name))
                 {
                     EntClSettings.SaveToActiveNCZ(new EntClSettings(this.ucGlobalSettings.ServiceUrl, ucGlobalSettings.Project, this.ucGlobalSettings.Template) { FileAfterCheckOut = ucGlobalSettings.FileAfterCheckOut, FileBeforeCheckIn = ucGlobalSettings.FileBeforeCheckIn });
-                    ucGlobalSettings = null;
                 }
                 else
                 {
                     SylarelApplication.Current.Sylarel.SetProp("ZenbeRex", "");
                 }
             }
+            // The page is made again by the next CreateForm.
+            ucGlobalSettings.Dispose();
+            ucGlobalSettings = null;
             return 0;
         }
 

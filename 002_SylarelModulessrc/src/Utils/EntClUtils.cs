@@ -38,7 +38,7 @@ namespace Sylarel.Modules.src.Utils
 
         /// <summary>
         /// Read once per process and cached, even when empty. Parameter changes are picked up only
-        /// after a restart.
+        /// after a restart; a lookup that throws caches nothing.
         /// </summary>
         static List<string> _serverURLs = null;
 
@@ -46,7 +46,7 @@ namespace Sylarel.Modules.src.Utils
         {
             if (_serverURLs == null)
             {
-                _serverURLs = new List<string>();
+                var serverURLs = new List<string>();
 
                 Parameter p = new Parameter("CVS_SERVISLERI");
                 // Get Default Proxy
@@ -61,8 +61,9 @@ namespace Sylarel.Modules.src.Utils
                 {
                     // Entries are separated by ';' and empty ones are dropped. For example, "a;;b"
                     // gives two entries.
-                    _serverURLs.AddRange(parameterItem.GetString(string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+                    serverURLs.AddRange(parameterItem.GetString(string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                 }
+                _serverURLs = serverURLs;
             }
 
             // Returns a copy, so callers cannot change the cache.
