@@ -130,38 +130,37 @@ namespace Sylarel.Modules.src.Operators
             {
                 e.Node.Nodes.Clear();
                 XmlNode recordNode;
-                // Here pointerNode is a table element and tableNode is one record of that conflict
-                // version. Each is matched against the local changes by table name and primary key
-                // value.
-                foreach (XmlNode pointerNode in ((XmlDocument)e.Node.Tag).DocumentElement.ChildNodes)
+                // Each record of the conflict version is matched against the local changes by
+                // table name and primary key value.
+                foreach (XmlNode tableNode in ((XmlDocument)e.Node.Tag).DocumentElement.ChildNodes)
                 {
-                    foreach (XmlNode tableNode in pointerNode.ChildNodes)
+                    foreach (XmlNode versionRecordNode in tableNode.ChildNodes)
                     {
-                        recordNode = FindRecord(tableNode);
+                        recordNode = FindRecord(versionRecordNode);
 
                         if (recordNode != null)
                         {
                             // The version's Original must be read before the next line overwrites
                             // the record's content, because that overwrite discards it.
-                            String original = tableNode["Original"] == null ? null : tableNode["Original"].InnerXml;
+                            String original = versionRecordNode["Original"] == null ? null : versionRecordNode["Original"].InnerXml;
                             // The record takes the local record's content, so its non-Original
                             // children hold the values being sent.
-                            tableNode.InnerXml = recordNode.InnerXml;
+                            versionRecordNode.InnerXml = recordNode.InnerXml;
                             if (original != null)
                             {
                                 // Any Original copied in from the local record is replaced by the
                                 // version's Original. That way the "Güncel Değer" column shows the
                                 // conflicting value.
-                                tableNode.RemoveChild(tableNode["Original"]);
-                                tableNode.AppendChild(tableNode.OwnerDocument.CreateElement("Original"));
-                                tableNode["Original"].InnerXml = original;
+                                versionRecordNode.RemoveChild(versionRecordNode["Original"]);
+                                versionRecordNode.AppendChild(versionRecordNode.OwnerDocument.CreateElement("Original"));
+                                versionRecordNode["Original"].InnerXml = original;
                             }
                             // The local RowState is stored on the Original element, not on the
                             // record itself.
                             if (recordNode.Attributes["RowState"] != null)
                             {
-                                tableNode["Original"].Attributes.Append(tableNode.OwnerDocument.CreateAttribute("RowState"));
-                                tableNode["Original"].Attributes["RowState"].Value = recordNode.Attributes["RowState"].Value;
+                                versionRecordNode["Original"].Attributes.Append(versionRecordNode.OwnerDocument.CreateAttribute("RowState"));
+                                versionRecordNode["Original"].Attributes["RowState"].Value = recordNode.Attributes["RowState"].Value;
                             }
                         }
                     }
