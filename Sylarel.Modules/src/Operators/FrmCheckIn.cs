@@ -44,7 +44,7 @@ namespace Sylarel.Modules.src.Operators
         /// Set on the UI thread once `EndEdit` has run. The worker polls this flag and
         /// `_isAnyError` before it copies the MDB.
         /// </summary>
-        private bool _isEndEditComleted = false;
+        private bool _isEndEditCompleted = false;
 
         private bool _isAnyError = false;
 
@@ -273,7 +273,7 @@ namespace Sylarel.Modules.src.Operators
                     NETUtils.Threading.Utils.CallOnUIThread(() =>
                     {
                         _dataProjectManager.EndEdit();
-                        _isEndEditComleted = true;
+                        _isEndEditCompleted = true;
                     }, false);
                 }
                 catch (Exception exc)
@@ -284,7 +284,7 @@ namespace Sylarel.Modules.src.Operators
                 }
 
                 // Polls in 100 ms steps.
-                while (!_isEndEditComleted && !_isAnyError)
+                while (!_isEndEditCompleted && !_isAnyError)
                 {
                     System.Threading.Thread.Sleep(100);
                 }
@@ -327,13 +327,13 @@ namespace Sylarel.Modules.src.Operators
                     if (!string.IsNullOrEmpty(_settings.ChangesXMLPath))
                         changeInfo.OriginalXML.Save(_settings.ChangesXMLPath);
 
-                    string[] _conflictVersions = null;
+                    string[] conflictVersions = null;
                     int getChangesResult = 0;
 
                     // Auto-confirm skips the review and accepts the server's conflict versions.
                     if (_autoConfirmForInfoDialogs)
                     {
-                        _conflictVersions = changeInfo.ConflictVersions;
+                        conflictVersions = changeInfo.ConflictVersions;
                         getChangesResult = 1;
                     }
                     else
@@ -355,7 +355,7 @@ namespace Sylarel.Modules.src.Operators
                                     {
                                         if (frmchanges.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                                         {
-                                            _conflictVersions = changeInfo.ConflictVersions;
+                                            conflictVersions = changeInfo.ConflictVersions;
                                             getChangesResult = 1;
                                         }
                                         else
@@ -383,7 +383,7 @@ namespace Sylarel.Modules.src.Operators
                         {
                             bw.ReportProgress(0, ml.ml_string(202, "Veri Gönderiliyor..."));
                             // A false return cancels without a message.
-                            bool checkIn = _dataTransfer.CheckIn(_settings.Project.Name, _settings.Template.Name, _settings.CheckOutVersion, _conflictVersions);
+                            bool checkIn = _dataTransfer.CheckIn(_settings.Project.Name, _settings.Template.Name, _settings.CheckOutVersion, conflictVersions);
                             if (checkIn)
                             {
                                 e.Result = System.Windows.Forms.DialogResult.OK;

@@ -285,9 +285,9 @@ namespace Sylarel.Modules.src.Operators
 
                 if (!string.IsNullOrEmpty(filePath))
                 {
-                    string desfile = Path.Combine(Path.Combine(this._settings.InComingDirectory, Response.Version), Response.Version + ".NCZ");
+                    string destFile = Path.Combine(Path.Combine(this._settings.InComingDirectory, Response.Version), Response.Version + ".NCZ");
 
-                    File.Move(filePath, desfile);
+                    File.Move(filePath, destFile);
                 }
             }
         }
