@@ -57,68 +57,59 @@ namespace Login.Authentication
         }
         public static UserDetail Login(IWin32Window Owner, bool rememberMeVisible)
         {
-            string dummy = string.Empty;
-            return mLogin(Owner, rememberMeVisible, true, DefaultAppName, out dummy);
+            return mLogin(Owner, rememberMeVisible, true, DefaultAppName, out _);
         }
         public static UserDetail Login(IWin32Window Owner, bool rememberMeVisible, bool rememberCheck)
         {
-            string dummy = string.Empty;
-            return mLogin(Owner, rememberMeVisible, rememberCheck, DefaultAppName, out dummy);
+            return mLogin(Owner, rememberMeVisible, rememberCheck, DefaultAppName, out _);
         }
         public static UserDetail Login(IWin32Window Owner, string appName)
         {
-            string dummy = string.Empty;
-
             // A non-empty app name replaces the static default, which also moves the folder
             // GetLogPath uses for later Logout and log calls.
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
-            return mLogin(Owner, true, true, appName, out dummy);
+            return mLogin(Owner, true, true, appName, out _);
         }
         public static UserDetail Login(IWin32Window Owner, string appName, bool rememberCheck)
         {
-            string dummy = string.Empty;
-
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
 
-            return mLogin(Owner, true, rememberCheck, appName, out dummy);
+            return mLogin(Owner, true, rememberCheck, appName, out _);
         }
         public static UserDetail Login(IWin32Window Owner, string appName, bool rememberMeVisible, bool rememberCheck)
         {
-            string dummy = string.Empty;
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
-            return mLogin(Owner, rememberMeVisible, rememberCheck, appName, out dummy);
+            return mLogin(Owner, rememberMeVisible, rememberCheck, appName, out _);
         }
 
-        public static UserDetail Login(IWin32Window Owner, string appName, out string prm1)
+        public static UserDetail Login(IWin32Window Owner, string appName, out string password)
         {
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
-            return mLogin(Owner, true, true, appName, out prm1);
+            return mLogin(Owner, true, true, appName, out password);
         }
-        public static UserDetail Login(IWin32Window Owner, string appName, out string prm1, bool rememberCheck)
+        public static UserDetail Login(IWin32Window Owner, string appName, out string password, bool rememberCheck)
         {
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
-            return mLogin(Owner, true, rememberCheck, appName, out prm1);
+            return mLogin(Owner, true, rememberCheck, appName, out password);
         }
-        public static UserDetail Login(IWin32Window Owner, string appName, out string prm1, bool rememberMeVisible, bool rememberCheck)
+        public static UserDetail Login(IWin32Window Owner, string appName, out string password, bool rememberMeVisible, bool rememberCheck)
         {
             if (!string.IsNullOrEmpty(appName)) DefaultAppName = appName;
-            return mLogin(Owner, rememberMeVisible, rememberCheck, appName, out prm1);
+            return mLogin(Owner, rememberMeVisible, rememberCheck, appName, out password);
         }
         public static UserDetail Login(IWin32Window Owner)
         {
-            string dummy = string.Empty;
-            return mLogin(Owner, true, true, DefaultAppName, out dummy);
+            return mLogin(Owner, true, true, DefaultAppName, out _);
         }
-        private static UserDetail mLogin(IWin32Window Owner, bool rememberMeVisible, bool rememberCheck, string appName, out string s1)
+        private static UserDetail mLogin(IWin32Window Owner, bool rememberMeVisible, bool rememberCheck, string appName, out string password)
         {
             var auth = UpdateSession(Owner, rememberMeVisible, rememberCheck, appName);
-            s1 = "";
+            password = "";
             // Tag holds the password typed into the dialog; it stays null when the session was
-            // refreshed without showing the form, so s1 is then empty.
+            // refreshed without showing the form, so password is then empty.
             if (auth != null && auth.Tag != null)
             {
-                var passWord = auth.Tag.ToString();
-                s1 = passWord;
+                password = auth.Tag.ToString();
             }
 
             // The returned user comes from the shared static state, not from the auth object, so
@@ -199,16 +190,14 @@ namespace Login.Authentication
             }
         }
 
-        private static void OpenLoginForm(IWin32Window Owner, Authorization a, bool rememberMeVisible, bool rememberCheck, string appName)
+        private static void OpenLoginForm(IWin32Window Owner, Authorization auth, bool rememberMeVisible, bool rememberCheck, string appName)
         {
             var frm = new Sylarel.Modules.src.LogIn.FrmLogIn(appName);
             frm.RememberMeVisibility = rememberMeVisible;
-            frm.SecondaryText = a.ServiceRoot;
+            frm.SecondaryText = auth.ServiceRoot;
             frm.PrimaryText = string.Empty;
 
-            LoginInfo info = new LoginInfo(a);
-
-            frm.Loginer = info;
+            frm.Loginer = new LoginInfo(auth);
 
             if (rememberCheck)
                 frm.RememberCheck();
@@ -231,7 +220,7 @@ namespace Login.Authentication
 
             // The form's password is kept on the auth object so mLogin can hand it back through
             // its out parameter.
-            a.Tag = frm.Password;
+            auth.Tag = frm.Password;
         }
         private static void TexteYaz(string message)
         {

@@ -173,10 +173,7 @@ namespace Sylarel.Modules.src.Operators
         /// </summary>
         private void getChangesWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            int progress = e.ProgressPercentage;
-            string desc = (string)e.UserState;
-
-            progressPanel.Description = desc;
+            progressPanel.Description = (string)e.UserState;
         }
 
         /// <summary>

@@ -56,8 +56,8 @@ namespace Sylarel.Modules.src.Utils
                 proxy.Credentials = CredentialCache.DefaultCredentials;
                 p.Proxy = proxy;
 
-                ParameterItem parameterItem = null;
-                if ((parameterItem = p.GetParam("Sunucu Listesi")).IsDefined)
+                ParameterItem parameterItem = p.GetParam("Sunucu Listesi");
+                if (parameterItem.IsDefined)
                 {
                     // Entries are separated by ';' and empty ones are dropped. For example, "a;;b"
                     // gives two entries.
@@ -76,14 +76,11 @@ namespace Sylarel.Modules.src.Utils
 
             try
             {
-                string[] array = GetServerURLs();
-
-                foreach (var item in array)
+                foreach (var item in GetServerURLs())
                 {
                     // A slash is added only when missing. For example, "srv/app" and "srv/app/"
                     // both become "srv/app/NCWebgisService.asmx".
-                    string itm = item + (item.EndsWith("/") ? "" : "/") + "NCWebgisService.asmx";
-                    list.Add(itm);
+                    list.Add(item + (item.EndsWith("/") ? "" : "/") + "NCWebgisService.asmx");
                 }
 
                 // URLs from the user's history come after the configured ones. Exact duplicates
@@ -120,8 +117,8 @@ namespace Sylarel.Modules.src.Utils
         {
             if (c != null && c.ResponseHeaders != null)
             {
-                string errorMsg = null;
-                if (!string.IsNullOrEmpty(errorMsg = c.ResponseHeaders["exception"]))
+                string errorMsg = c.ResponseHeaders["exception"];
+                if (!string.IsNullOrEmpty(errorMsg))
                 {
                     error = new Exception(errorMsg);
                     return false;

@@ -116,7 +116,7 @@ namespace Sylarel.Modules.src.VersionControl
 
             // Columns are looked up by key. FillReplicaInfos registers each header with its
             // localized text as the key, so both places must use string id 72.
-            int columnTarih = lvReplicas.Columns[MultiLang.ml.ml_string(72, "Tarih")].Index;
+            int columnTarih = lvReplicas.Columns[MultiLang.ml.ml_string(072, "Tarih")].Index;
             if (e.Column == columnTarih)
             {
                 lvReplicas.ListViewItemSorter = new ListViewItemDateTimeComparer(e.Column, lvReplicas.Sorting);
@@ -214,9 +214,7 @@ namespace Sylarel.Modules.src.VersionControl
                     foreach (ListViewItem item in lvReplicas.Items)
                     {
                         string projName = item.SubItems[0].Text;
-                        string tempName = item.SubItems[1].Text;
                         string version  = item.SubItems[2].Text;
-                        string userName = item.SubItems[3].Text;
 
                         // A row is queued for removal only when the service reports success. The
                         // first exception stops the loop, but rows already deleted are still
@@ -259,9 +257,7 @@ namespace Sylarel.Modules.src.VersionControl
                 try
                 {
                     string projName = lvReplicas.SelectedItems[0].SubItems[0].Text;
-                    string tempName = lvReplicas.SelectedItems[0].SubItems[1].Text;
                     string version = lvReplicas.SelectedItems[0].SubItems[2].Text;
-                    string userName = lvReplicas.SelectedItems[0].SubItems[3].Text;
 
                     // On a false result the row stays and no message is shown.
                     if (_dataTransfer.DeleteVersion(projName, version))
@@ -296,7 +292,6 @@ namespace Sylarel.Modules.src.VersionControl
                     string projName = lvReplicas.SelectedItems[0].SubItems[0].Text;
                     string tempName = lvReplicas.SelectedItems[0].SubItems[1].Text;
                     string version = lvReplicas.SelectedItems[0].SubItems[2].Text;
-                    string userName = lvReplicas.SelectedItems[0].SubItems[3].Text;
 
                     // A rollback leaves the row unchanged. Only a success message is shown.
                     if (_dataTransfer.RejectChanges(projName, tempName, version))
@@ -325,7 +320,6 @@ namespace Sylarel.Modules.src.VersionControl
                     string projName = lvReplicas.SelectedItems[0].SubItems[0].Text;
                     string tempName = lvReplicas.SelectedItems[0].SubItems[1].Text;
                     string version = lvReplicas.SelectedItems[0].SubItems[2].Text;
-                    string userName = lvReplicas.SelectedItems[0].SubItems[3].Text;
                     // An approved version has its approval removed, as the menu offers.
                     bool confirm = lvReplicas.SelectedItems[0].SubItems[6].Text != STR_ONAYLI;
 
@@ -467,8 +461,7 @@ namespace Sylarel.Modules.src.VersionControl
         }
         public int Compare(object x, object y)
         {
-            int returnVal = -1;
-            returnVal = String.Compare(((ListViewItem)x).SubItems[col].Text,
+            int returnVal = String.Compare(((ListViewItem)x).SubItems[col].Text,
                                     ((ListViewItem)y).SubItems[col].Text);
             // Determine whether the sort order is descending.
             if (order == SortOrder.Descending)
@@ -499,7 +492,7 @@ namespace Sylarel.Modules.src.VersionControl
 
         public int Compare(object x, object y)
         {
-            int returnVal = -1;
+            int returnVal;
             try
             {
                 DateTime dt1 = DateTime.Parse(((ListViewItem)x).SubItems[col].Text);
