@@ -78,7 +78,7 @@ namespace Sylarel.Modules.src.Operators
             Inputs.Add(SylarelWorkflowFactory._Create_ISylarelOperatorInput(Modules.src.Utils.EntClUtils.SylarelDataType.SYLAREL_SPATIAL_TABLE,MultiLang.ml.ml_string(176,"Konumsal Veri Koleksiyonu"), 0, -1));
 
             //Operatörün çıktı nesnesi olmadığından void döndürüyoruz
-            Output = SylarelWorkflowFactory._Create_ISylarelOperatorOutput("Sylarel Void", "");
+            Output = SylarelWorkflowFactory._Create_ISylarelOperatorOutput(EntClUtils.SylarelDataType.SYLAREL_VOID_DATATYPE, "");
         }
 
         void _outGoingDirectory_ButtonClicked(ButtonVariable sender, int handle)

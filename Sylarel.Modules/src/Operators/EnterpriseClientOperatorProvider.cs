@@ -31,7 +31,7 @@ namespace Sylarel.Modules.src.Operators
                 {
                     _dataTypes = SylarelWorkflowFactory._Create_ISylarelDataTypeCollection();
                     // The only data type this provider declares.
-                    _dataTypes.Add(SylarelWorkflowFactory._Create_ISylarelDataType("Sylarel Void"
+                    _dataTypes.Add(SylarelWorkflowFactory._Create_ISylarelDataType(EntClUtils.SylarelDataType.SYLAREL_VOID_DATATYPE
                         , "1.0.0.0", null));
                 }
 

@@ -116,7 +116,7 @@ namespace Sylarel.Modules.src.VersionControl
 
             // Columns are looked up by key. FillReplicaInfos registers each header with its
             // localized text as the key, so both places must use string id 72.
-            int columnTarih = lvReplicas.Columns[MultiLang.ml.ml_string(072, "Tarih")].Index;
+            int columnTarih = lvReplicas.Columns[MultiLang.ml.ml_string(72, "Tarih")].Index;
             if (e.Column == columnTarih)
             {
                 lvReplicas.ListViewItemSorter = new ListViewItemDateTimeComparer(e.Column, lvReplicas.Sorting);
@@ -394,10 +394,10 @@ namespace Sylarel.Modules.src.VersionControl
             // template, 2 version, 3 user, 4 date, 5 description, 6 approval status.
             lvReplicas.Columns.Add(MultiLang.ml.ml_string(40, "Proje"), MultiLang.ml.ml_string(40, "Proje"));
             lvReplicas.Columns.Add(MultiLang.ml.ml_string(41, "Şablon"), MultiLang.ml.ml_string(41, "Şablon"));
-            lvReplicas.Columns.Add(MultiLang.ml.ml_string(070, "Sürüm"), MultiLang.ml.ml_string(070, "Sürüm"));
-            lvReplicas.Columns.Add(MultiLang.ml.ml_string(071, "Kullanıcı"), MultiLang.ml.ml_string(071, "Kullanıcı"));
-            lvReplicas.Columns.Add(MultiLang.ml.ml_string(072, "Tarih"), MultiLang.ml.ml_string(072, "Tarih"));
-            lvReplicas.Columns.Add(MultiLang.ml.ml_string(073, "Açıklama"), MultiLang.ml.ml_string(073, "Açıklama"));
+            lvReplicas.Columns.Add(MultiLang.ml.ml_string(70, "Sürüm"), MultiLang.ml.ml_string(70, "Sürüm"));
+            lvReplicas.Columns.Add(MultiLang.ml.ml_string(71, "Kullanıcı"), MultiLang.ml.ml_string(71, "Kullanıcı"));
+            lvReplicas.Columns.Add(MultiLang.ml.ml_string(72, "Tarih"), MultiLang.ml.ml_string(72, "Tarih"));
+            lvReplicas.Columns.Add(MultiLang.ml.ml_string(73, "Açıklama"), MultiLang.ml.ml_string(73, "Açıklama"));
             lvReplicas.Columns.Add(MultiLang.ml.ml_string(141, "Onay Durumu"), MultiLang.ml.ml_string(141, "Onay Durumu"));
 
             // The service filters only by project and template. User and version are filtered
