@@ -22,7 +22,7 @@ namespace Tests
         {
             ISylarelOperator op = CheckOutTests.CheckOutOperator(_folder, "POLYGON ((5 55, 45 55, 45 95, 5 95, 5 55))");
             op.Variables[7].Value = true;
-            Assert.True(Host.Begin(op.Run).R().Success);
+            Assert.True(Host.Begin(op.Run).WaitResult().Success);
             return SylarelApplication.Current.Sylarel.ConnectionManager.Connections[0].ConnectionString.Substring("Data Source=".Length);
         }
 
@@ -45,7 +45,7 @@ namespace Tests
         public void OperatorSendsTheEditsAndCommitsTheVersion()
         {
             Edit(CheckOut(), t => t.Rows.Find(3)["KAT"] = 4);
-            ISylarelRunResult result = Host.Begin(CheckInOperator(true).Run).R();
+            ISylarelRunResult result = Host.Begin(CheckInOperator(true).Run).WaitResult();
             Assert.True(result.Success, result.Message);
             Assert.True(SylarelApplication.Current.Sylarel.Version.IsCommitted);
             var server = new DataSet();
@@ -103,7 +103,7 @@ namespace Tests
             Edit(CheckOut(), t => t.Rows.Find(3)["GEOMETRY"] = "POLYGON ((10 60, 40 90, 40 60, 10 90, 10 60))");
             var run = Host.Begin(CheckInOperator(false).Run);
             Assert.StartsWith("Projenizde hatalı geometriler bulunmaktadır.", CheckOutTests.Message());
-            Assert.False(run.R().Success);
+            Assert.False(run.WaitResult().Success);
             Assert.False(SylarelApplication.Current.Sylarel.Version.IsCommitted);
         }
 
@@ -123,7 +123,7 @@ namespace Tests
             CheckOut();
             var run = Host.Begin(CheckInOperator(false).Run);
             Assert.Equal("Sürüme ait değişiklik bulunamadı.", CheckOutTests.Message());
-            Assert.False(run.R().Success);
+            Assert.False(run.WaitResult().Success);
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace Tests
             workflow.Operators[0].Variables[3].Value = 1;
             workflow.Operators.Add(CheckOutOperator(_incoming, null));
             Host.Ui(() => SylarelApplication.Current.Sylarel.World = new Sylarel.Interop.NMath.WorldType(0, 0, 50, 50));
-            Assert.True(Host.Begin(() => workflow.Run(0, true, false, false)).R().Success);
+            Assert.True(Host.Begin(() => workflow.Run(0, true, false, false)).WaitResult().Success);
 
             SylarelDrawing drawing = SylarelApplication.Current.Sylarel;
             string version = drawing.Version.Name;
@@ -90,7 +90,7 @@ namespace Tests
             });
             var command = Host.Begin(() => Host.Window.Execute("ENTERPRISE CLIENT CHECKOUT " + file + "|"));
             WorkflowTests.Pick("60 60, 95 60, 95 95, 60 95");
-            Assert.Equal("Success", command.R());
+            Assert.Equal("Success", command.WaitResult());
             string version = SylarelApplication.Current.Sylarel.Version.Name;
             Assert.True(File.Exists(Path.Combine(_incoming, version, version + ".mdb")));
         }
@@ -98,13 +98,13 @@ namespace Tests
         [Fact]
         public void CancellingTheConflictDialogStops()
         {
-            Assert.True(Host.Begin(CheckOutOperator(_incoming, "POLYGON ((55 55, 58 55, 58 58, 55 58, 55 55))").Run).R().Success);
+            Assert.True(Host.Begin(CheckOutOperator(_incoming, "POLYGON ((55 55, 58 55, 58 58, 55 58, 55 55))").Run).WaitResult().Success);
             Host.Ui(() => SylarelApplication.Current.Sylarel.New(Path.Combine(_incoming, "again.ncz")));
             var run = Host.Begin(CheckOutOperator(_incoming, "POLYGON ((56 56, 57 56, 57 57, 56 57, 56 56))").Run);
             Form conflict = Host.WaitForm("FrmConflictReplicas");
             Assert.Equal(1, Host.Ui(() => Host.Control<ListView>(conflict, "cntList").Items.Count));
             Host.Ui(() => conflict.CancelButton.PerformClick());
-            Assert.False(run.R().Success);
+            Assert.False(run.WaitResult().Success);
             Assert.True(SylarelApplication.Current.Sylarel.Version.IsEmpty);
         }
 
@@ -150,7 +150,7 @@ namespace Tests
             using (var writer = new StreamWriter(archive.CreateEntry("../../evil.txt").Open())) writer.Write("x");
             var run = CheckOutWithDownload(_incoming, zip.ToArray());
             Assert.StartsWith("Invalid archive entry name", Message());
-            Assert.False(run.R().Success);
+            Assert.False(run.WaitResult().Success);
             Assert.False(File.Exists(Path.Combine(_incoming, "evil.txt")));
         }
 
@@ -161,7 +161,7 @@ namespace Tests
             using (var writer = new GZipStream(gzip, CompressionMode.Compress, true)) writer.Write(Encoding.ASCII.GetBytes("<NewDataSet />"), 0, 14);
             var named = gzip.ToArray().Take(10).Concat(Encoding.ASCII.GetBytes("G1.mdb\0")).Concat(gzip.ToArray().Skip(10)).ToArray();
             named[3] = 8;
-            Assert.True(CheckOutWithDownload(_incoming, named).R().Success);
+            Assert.True(CheckOutWithDownload(_incoming, named).WaitResult().Success);
             Assert.Equal("<NewDataSet />", File.ReadAllText(Path.Combine(_incoming, "G1", "G1.mdb")));
         }
     }

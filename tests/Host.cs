@@ -60,7 +60,7 @@ namespace Tests
         }
 
         /// <summary>The task's result, waiting at most a minute.</summary>
-        public static T R<T>(this Task<T> task)
+        public static T WaitResult<T>(this Task<T> task)
         {
             if (!task.Wait(60000)) throw new TimeoutException("The work on the UI thread did not end.");
             return task.Result;

@@ -45,9 +45,9 @@ namespace Tests
         {
             var user = Host.Begin(() => Logining.Login(Host.Window));
             SignIn("demo", "demo");
-            user.R();
-            Assert.Equal("demo", user.R().UserName);
-            Assert.False(string.IsNullOrEmpty(user.R().SessionID));
+            user.WaitResult();
+            Assert.Equal("demo", user.WaitResult().UserName);
+            Assert.False(string.IsNullOrEmpty(user.WaitResult().SessionID));
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace Tests
             Assert.True(Host.Ui(() => dialog.Visible && Host.Control<LabelControl>(dialog, "lblUserOrPasswordError").Visible));
             Assert.Null(Logining.AutUserData);
             Host.Ui(() => dialog.Close());
-            Assert.Null(user.R());
+            Assert.Null(user.WaitResult());
         }
 
         [Fact]
@@ -80,7 +80,7 @@ namespace Tests
         {
             var first = Host.Begin(() => Logining.Login(Host.Window));
             SignIn("ayse", "gizli", remember: true);
-            first.R();
+            first.WaitResult();
             Assert.Contains("<UserName>ayse</UserName>", File.ReadAllText(Remembered));
             Assert.DoesNotContain("gizli", File.ReadAllText(Remembered));
 
@@ -89,7 +89,7 @@ namespace Tests
             Form dialog = Host.WaitForm("FrmLogIn");
             Assert.Equal("ayse/gizli", Host.Ui(() => Host.Control<UcLogIn>(dialog, "ucLogIn").UserName + "/" + Host.Control<UcLogIn>(dialog, "ucLogIn").Password));
             SignIn("ayse", "gizli", remember: false);
-            Assert.Equal("ayse", second.R().UserName);
+            Assert.Equal("ayse", second.WaitResult().UserName);
             Assert.False(File.Exists(Remembered));
         }
 
@@ -102,7 +102,7 @@ namespace Tests
             Logining.AutUserData.SessionID = "unknown";
             var again = Host.Begin(() => Logining.Login(Host.Window));
             SignIn("demo", "demo");
-            Assert.NotEqual("unknown", again.R().SessionID);
+            Assert.NotEqual("unknown", again.WaitResult().SessionID);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Tests
                 return 0;
             });
             LoginTests.SignIn("demo", "demo");
-            typed.R();
+            typed.WaitResult();
             Host.Ui(() =>
             {
                 Assert.Equal(new[] { "Merkez", "Kuzey" }, Combo(dialog, "cmbProjects").Properties.Items.Cast<object>().Select(o => o.ToString()));
@@ -54,7 +54,7 @@ namespace Tests
                 Host.Control<ButtonEdit>(dialog, "btnAfterCheckOut").Text = "after.NWFX";
                 Host.Control<Button>(dialog, "btnOK").PerformClick();
             });
-            Assert.Equal("OK", closed.R());
+            Assert.Equal("OK", closed.WaitResult());
             EntClSettings saved = EntClSettings.GetFromActiveNCZ();
             Assert.Equal(DataTransferTests.ServiceUrl + " Merkez Parseller after.NWFX", saved.ServiceURL + " " + saved.Project.Name + " " + saved.Template.Name + " " + saved.FileAfterCheckOut);
             Assert.Contains(DataTransferTests.ServiceUrl, SylarelHistory.Get("EntCl.ServiceUrl"));
@@ -68,7 +68,7 @@ namespace Tests
                 Combo(dialog, "cmbTemplates").SelectedIndex = -1;
                 Host.Control<Button>(dialog, "btnOK").PerformClick();
             });
-            closed.R();
+            closed.WaitResult();
             Assert.False(EntClSettings.IsExistInActiveNCZ);
         }
 
@@ -106,14 +106,14 @@ namespace Tests
             });
             Form login = Host.WaitForm("FrmLogIn");
             Host.Ui(() => login.Close());
-            clicked.R();
+            clicked.WaitResult();
             Host.Begin(() =>
             {
                 ComboBoxEdit service = Combo(dialog, "cmbServerServiceAddress");
                 service.Text = "typed";
                 service.PerformClick(service.Properties.Buttons[2]);
                 return 0;
-            }).R();
+            }).WaitResult();
             Host.Ui(() =>
             {
                 Assert.Empty(Combo(dialog, "cmbProjects").Properties.Items);
@@ -121,7 +121,7 @@ namespace Tests
                 Assert.Equal(DataTransferTests.ServiceUrl, Combo(dialog, "cmbServerServiceAddress").Properties.Items[0]);
                 dialog.Close();
             });
-            closed.R();
+            closed.WaitResult();
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Tests
             });
             var run = Host.Begin(select.Run);
             if (selection == 0) Pick("10 10, 90 10, 90 90, 10 90");
-            Assert.True(run.R().Success);
+            Assert.True(run.WaitResult().Success);
             var table = (DataTable)select.Output.DataCollection.Single();
             Assert.Equal(expected, table.Rows.Cast<DataRow>().Single()["GEOMETRY"]);
         }
@@ -89,7 +89,7 @@ namespace Tests
             Pick("3 4");
             Form pick = Host.WaitForm("PickDialog");
             Host.Ui(() => pick.DialogResult = DialogResult.Cancel);
-            Assert.True(run.R().Success);
+            Assert.True(run.WaitResult().Success);
             Assert.Equal(new[] { "POINT (1 2)", "POINT (3 4)" }, ((DataTable)select.Output.DataCollection.Single()).Rows.Cast<DataRow>().Select(r => r["GEOMETRY"]));
 
             select.Variables[2].Value = "no-such-base-map.ncz";
