@@ -115,12 +115,12 @@ namespace Sylarel.Modules.src.Operators
                             // SaveToActiveNCZ stores them in the active NCZ opened here.
                             dataProjectManager.BeginEdit(filePath, frmCheckOut.CheckOutVersion);
 
-                            Geometry ss_a;
+                            Geometry drawingGeometry;
                             // The view extent is worked out in the drawing projection, whatever
                             // projection the geometry was given to the form in.
-                            dataTransfer.Settings.CheckOutGeometry.Transform(Sylarel.Topology.CoordinateSystems.CoordinateSystemFactory.Sylarel.CreateFromRecord(SylarelApplication.Current.Sylarel.Projection()), out ss_a);
+                            dataTransfer.Settings.CheckOutGeometry.Transform(Sylarel.Topology.CoordinateSystems.CoordinateSystemFactory.Sylarel.CreateFromRecord(SylarelApplication.Current.Sylarel.Projection()), out drawingGeometry);
 
-                            WorldType world = (WorldType)ss_a.EnvelopeInterior;
+                            WorldType world = (WorldType)drawingGeometry.EnvelopeInterior;
                             EntClSettings.SaveToActiveNCZ(dataTransfer.Settings);
                             SylarelApplication.Current.Sylarel.SetWorld(world);
                             SylarelApplication.Current.Regen();
@@ -168,7 +168,6 @@ namespace Sylarel.Modules.src.Operators
                 }
             }
 
-            dataProjectManager = null;
             return runResult;
         }
 
