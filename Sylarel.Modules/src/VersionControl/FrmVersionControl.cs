@@ -131,7 +131,7 @@ namespace Sylarel.Modules.src.VersionControl
         {
             // Only the refresh glyph added in the constructor reloads the list. The dropdown
             // button keeps its default behaviour.
-            if (e.Button.ToString() == btnRefresh.ToString())
+            if (e.Button == btnRefresh)
             {
                 RefreshServices(true);
             }
