@@ -89,7 +89,7 @@ namespace Tests
                     conflict.Nodes[0].Expand();
                     tree.SelectedNode = conflict.Nodes[0].Nodes[0];
                     ada = list.Items.Cast<ListViewItem>().Single(i => i.Text == "ADA");
-                    Assert.Equal(new[] { "102", "600" }, new[] { ada.SubItems[1].Text, ada.SubItems[2].Text });
+                    Assert.Equal(new[] { "500", "600" }, new[] { ada.SubItems[1].Text, ada.SubItems[2].Text });
                     tree.SelectedNode = record;
                     Host.Control<Button>(form, "btnShowCurrent").PerformClick();
                     Assert.Equal("POLYGON ((100 100, 200 100, 200 150, 100 150, 100 100))", SylarelApplication.Current.Highlighted);

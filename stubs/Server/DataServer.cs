@@ -272,8 +272,8 @@ namespace Enterprise.Server
             return changes;
         }
 
-        /// <summary>The changes document: a child per table, a record per row with its columns, GML geometry and Original.</summary>
-        private static XElement ChangesXML(IEnumerable<Change> changes)
+        /// <summary>The changes document: a child per table, a record per row with its columns, GML geometry and Original (a conflict's: the values it wrote).</summary>
+        private static XElement ChangesXML(IEnumerable<Change> changes, bool conflict = false)
         {
             return new XElement("ChangesXML", new XAttribute(XNamespace.Xmlns + "gml", Gml), changes.GroupBy(c => c.Table).Select(t => new XElement("Table", new XAttribute("Name", t.Key),
                 t.Select(c =>
@@ -282,7 +282,8 @@ namespace Enterprise.Server
                     var record = new XElement("Record", new XAttribute("RowState", c.State), Columns(own));
                     if (own[GeometryColumn] is string wkt && wkt.Length > 0 && !new WKTReader().Read(wkt).IsValid)
                         record.Add(new XAttribute("FailRule", "Invalid geometry"));
-                    if (c.Old != null) record.Add(new XElement("Original", Columns(c.Old)));
+                    DataRow original = conflict ? own : c.Old;
+                    if (original != null) record.Add(new XElement("Original", Columns(original)));
                     return record;
                 }))));
         }
@@ -329,7 +330,7 @@ namespace Enterprise.Server
                 .Select(v => new { Version = (string)v.Attribute("Name"), Changes = Changes((string)v.Attribute("Name")) })
                 .Where(v => v.Changes.Any(c => touched.Contains(c.Table + "/" + c.Key)));
             return new XElement("ChangeInfo", ChangesXML(changes), new XElement("ConflictsXML", conflicts.Select(c =>
-                new XElement("Conflict", new XAttribute("Version", c.Version), Convert.ToBase64String(Compress(Encoding.UTF8.GetBytes(ChangesXML(c.Changes).ToString())))))));
+                new XElement("Conflict", new XAttribute("Version", c.Version), Convert.ToBase64String(Compress(Encoding.UTF8.GetBytes(ChangesXML(c.Changes, true).ToString())))))));
         }
 
         private static byte[] Compress(byte[] data)
