@@ -60,13 +60,15 @@ namespace Tests
             Assert.Equal("Onaylı değil", Rows(list, 6)[0]);
             Assert.False(_client.GetReplicaCheckOuts("Kuzey", "Binalar", null).Single(r => r.Version == "VCa").Confirmed);
 
-            Host.Begin(() => { menu[2].PerformClick(); return 0; });
+            var deleted = Host.Begin(() => { menu[2].PerformClick(); return 0; });
             Answer(DialogResult.Yes);
+            deleted.WaitResult();
             Assert.Equal(new[] { "VCb", "VCc", "VCd" }, Rows(list, 2));
 
             Assert.True(_client.DeleteVersion("Kuzey", "VCc"));
-            Host.Begin(() => { menu[4].PerformClick(); return 0; });
+            var deletedAll = Host.Begin(() => { menu[4].PerformClick(); return 0; });
             Answer(DialogResult.Yes);
+            deletedAll.WaitResult();
             Assert.Equal(new[] { "VCc" }, Rows(list, 2));
             Assert.DoesNotContain(_client.GetReplicaCheckOuts("Kuzey", "Binalar", null), r => r.Version.StartsWith("VC"));
 
